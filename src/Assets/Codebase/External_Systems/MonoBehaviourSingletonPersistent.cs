@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class MonoBehaviourSingletonPersistent<T> : MonoBehaviour where T : Component
+{
+    public static T Instance { get; private set; }
+
+    public virtual void Awake()
+    {
+        if (Instance == null)
+        {
+            Instance = this as T;
+            DontDestroyOnLoad(this);
+        }
+        else
+        {
+            GameObject.Destroy(gameObject);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+public enum EDebugControlsLogic
+{
+	Start = 0,
+	Process,
+	End
+}

@@ -1,0 +1,6 @@
+public enum EDebugControlsTouch
+{
+	Down = 0,
+	Move,
+	Release
+}

@@ -1,0 +1,4 @@
+public enum ECharacter
+{
+	Senpai = 0
+}

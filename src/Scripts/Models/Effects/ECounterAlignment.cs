@@ -1,0 +1,6 @@
+public enum ECounterAlignment
+{
+	Center = 0,
+	Left,
+	Right
+}

@@ -1,0 +1,6 @@
+public enum EFade
+{
+	In = 0,
+	Out,
+	Count
+}

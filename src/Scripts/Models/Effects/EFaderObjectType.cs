@@ -1,0 +1,5 @@
+public enum EFaderObjectType
+{
+	Model = 0,
+	Image
+}

@@ -1,0 +1,5 @@
+public enum EFloatDirection
+{
+	Up = 0,
+	Down
+}

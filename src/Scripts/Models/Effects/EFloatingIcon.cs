@@ -1,0 +1,8 @@
+public enum EFloatingIcon
+{
+	Invalid = 0,
+	Cube,
+	Orb,
+	Life,
+	Score
+}

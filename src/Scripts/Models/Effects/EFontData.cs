@@ -1,0 +1,6 @@
+public enum EFontData
+{
+	Auto = 0,
+	EN,		// English (US)
+	CHS		// Chinese Simplified
+}

@@ -1,0 +1,5 @@
+public enum EIntroPanSide
+{
+	Left = 0,
+	Right
+}

@@ -1,0 +1,8 @@
+public enum ELevelDustMode
+{
+	Normal = 0,
+	BlackWarp,
+	WhiteWarp,
+	GameOver,
+	Overdrive
+}

@@ -1,0 +1,6 @@
+public enum EMaterialColor
+{
+	Foreground = 0,
+	Background,
+	Structure
+}

@@ -1,0 +1,8 @@
+public enum EMenuDirection
+{
+	Up = 0,
+	Down,
+	Left,
+	Right,
+	Count
+}

@@ -1,0 +1,10 @@
+public enum EMenuType
+{
+	Invalid = 0,
+	Play,
+	Main,
+	Options,
+	ScoreBoardMain,
+	ScoreBoardFriends,
+	AreaSelection
+}

@@ -1,0 +1,7 @@
+public enum EPopUpState
+{
+	Hidden = 0,
+	Visible,
+	MovingIn,
+	MovingOut
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct CrateContent
+{
+	public ECrateType type;
+	public float probability;
+	public int value;
+}

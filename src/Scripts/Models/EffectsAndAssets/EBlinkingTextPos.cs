@@ -1,0 +1,4 @@
+public enum EBlinkingTextPos
+{
+	Center = 0
+}

@@ -1,0 +1,6 @@
+public enum ECrateType
+{
+	Orb = 0,
+	Cube,
+	Max
+}

@@ -1,0 +1,7 @@
+public enum EDistanceType
+{
+	Invalid = 0,
+	Player,
+	Closest,
+	Best
+}

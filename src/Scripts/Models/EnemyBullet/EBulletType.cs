@@ -1,0 +1,5 @@
+public enum EBulletType
+{
+	Plasma = 0,
+	TopDrone
+}

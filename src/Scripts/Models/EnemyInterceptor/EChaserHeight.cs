@@ -1,0 +1,6 @@
+public enum EChaserHeight
+{
+	Top = 0,
+	Middle,
+	Bottom
+}

@@ -1,0 +1,5 @@
+public enum EInterceptorCurveSide
+{
+	Left = 0,
+	Right
+}

@@ -1,0 +1,9 @@
+public enum EInterceptorPosition
+{
+	Left = 0,
+	Middle,
+	Right,
+	Count,
+	Free,
+	Taken
+}

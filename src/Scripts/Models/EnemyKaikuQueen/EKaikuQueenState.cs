@@ -1,0 +1,13 @@
+public enum EKaikuQueenState
+{
+	IntroHovering,
+	IntroSwoop,
+	OpenFieldFrontSwoopCenter,
+	OpenFieldFrontSwoopLeft,
+	OpenFieldFrontSwoopRight,
+	OpenFieldBackSwoopCenter,
+	OpenFieldBackSwoopLeft,
+	OpenFieldBackSwoopRight,
+	WaitingFront,
+	WaitingBack
+}

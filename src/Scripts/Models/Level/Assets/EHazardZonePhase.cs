@@ -1,0 +1,15 @@
+public enum EHazardZonePhase
+{
+	Invalid = 0,
+	Car,
+	Copter,
+	Pillar,
+	RoadBlock,
+	TrainFront,
+	TrainBack,
+	Interceptor,
+	Chaser,
+	Orb,
+	Crate,
+	Max
+}

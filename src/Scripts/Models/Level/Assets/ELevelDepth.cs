@@ -1,0 +1,6 @@
+public enum ELevelDepth
+{
+	TopLayer = 0,
+	MiddleLayer,
+	Count
+}

@@ -1,0 +1,8 @@
+public enum ELevelPath
+{
+	Left = 0,
+	Middle,
+	Right,
+	Count,
+	Rand
+}

@@ -1,0 +1,8 @@
+public enum ELevelSpeedType
+{
+	IntroBreak = 0,
+	TutorialBreak,
+	NextLevel,
+	Warp,
+	PromoSpeed
+}

@@ -1,0 +1,8 @@
+public enum EPillarType
+{
+	First = 0,
+	Center,
+	Left,
+	Right,
+	Last
+}

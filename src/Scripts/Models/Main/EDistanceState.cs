@@ -1,0 +1,6 @@
+public enum EDistanceState
+{
+	Invalid = 0,
+	Active,
+	Sparkling
+}

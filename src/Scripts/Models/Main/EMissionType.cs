@@ -1,0 +1,11 @@
+public enum EMissionType
+{
+	Kill = 0,
+	Collect,
+	NoUse,
+	Dodge,
+	Distance,
+	NoCollect,
+	Use,
+	Count
+}

@@ -1,0 +1,7 @@
+public enum EOrbColor
+{
+	Blue = 0,
+	Green,
+	Red,
+	Max
+}

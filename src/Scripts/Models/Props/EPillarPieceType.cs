@@ -1,0 +1,5 @@
+public enum EPillarPieceType
+{
+	Left = 0,
+	Right
+}

@@ -1,0 +1,5 @@
+public enum EBeatType
+{
+	InGame = 0,
+	Credits
+}

@@ -1,0 +1,8 @@
+public enum EMusicFadeTime
+{
+	VeryFast = 0,
+	Fast,
+	Normal,
+	Slow,
+	VerySlow
+}
