@@ -435,7 +435,7 @@ public class ShipConsumables : MonoBehaviour
 				else
 				{
 					m_ForcedBuyIndex = index;
-					PopUp.ForcedPurchaseScreen = EPopupType.BuyConsumable;
+					PopUp.ForcedPurchaseScreen = EPopupType.BuyConfirmation;
 
 					switch (priceType)
 					{

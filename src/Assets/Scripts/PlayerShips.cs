@@ -589,7 +589,7 @@ public class PlayerShips : MonoBehaviour
         }
     }
 
-    public void SetZooming(EShipZoomState state, bool instant)
+    public void SetZooming(EShipZoomState state, bool instant = false)
     {
         m_MenuShip.SetZoom(state, instant);
     }

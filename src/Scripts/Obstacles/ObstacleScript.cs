@@ -1,4 +1,3 @@
-using ScoreData;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -1048,7 +1047,7 @@ public class ObstacleScript : MonoBehaviour{
 
 		// Remove target data from the projectile singleton scripts
 		WeaponTopDrone drone = Game.PlayerManager.TopDrone;
-		if(drone.MovementState != WeaponTopDrone.EMovementState.Idle)
+		if(drone.MovementState != WeaponTopDrone.EMovementState.Hidden)
 			drone.RemoveBulletTarget(gameObject);
 		if(!Game.PlayerManager.PlayerKilled)
 			Game.PlayerManager.Player.RemoveBulletTarget(gameObject);

@@ -2153,7 +2153,7 @@ public class SoundManager : MonoBehaviour
         }
         if (m_SceneType == ESceneType.InGame && 
             Game.Paused == true &&
-            Game.UnPauseMechanic.State == UnPauseMechanic.EState.Start)
+            Game.UnPauseMechanic.State == UnPauseMechanic.EState.Invalid)
         {
             return false;
         }

@@ -42,7 +42,7 @@ public class MoveObject : MonoBehaviour
 	
 	private IEnumerator TranslationCoroutine(Transform thisTransform, Vector3 startPos, Vector3 endPos, float moveValue, MoveType moveType, bool ignoreTimeScale)
 	{
-		float rate = (moveType == MoveType.TIME) ? 1.0f/moveValue : 1.0f/Vector3.Distance(startPos, endPos) * moveValue;
+		float rate = (moveType == MoveType.TypeTime) ? 1.0f/moveValue : 1.0f/Vector3.Distance(startPos, endPos) * moveValue;
 		float t = 0.0f;
 		while (t < 1.0f)
 		{		

@@ -455,7 +455,7 @@ public class Level : MonoBehaviour
                     
                     Game.SoundManager.SetFadeOutMain( EMusicFadeTime.Slow );
 
-                    if( Game.SceneCameraScript.IntroPanSide == ETunnelSide.Left )
+                    if( Game.SceneCameraScript.IntroPanSide == EIntroPanSide.Left )
                     {
                         Game.PlayerManager.Player.NextLaneToLeft();
                     }
@@ -483,7 +483,7 @@ public class Level : MonoBehaviour
                     Game.SceneCameraScript.IntroPanToNormal( m_PauseTimer );
                     Game.TunnelSegments.ShowOrHide();
 
-                    if( Game.SceneCameraScript.IntroPanSide == ETunnelSide.Left )
+                    if( Game.SceneCameraScript.IntroPanSide == EIntroPanSide.Left )
                     {
                         Game.PlayerManager.Player.NextLaneToRight();
                     }

@@ -273,7 +273,7 @@ public class Interceptor : ObstacleScript {
 		switch(m_InterceptorPosition)
 		{
 		case EInterceptorPosition.Middle:
-			if(m_InterceptorCurveSide == EInterceptorCurveSide.LeftSide)
+			if(m_InterceptorCurveSide == EInterceptorCurveSide.Left)
 			{
 				m_SelectedCurveX = leftSideCurve1;
 			}
@@ -283,7 +283,7 @@ public class Interceptor : ObstacleScript {
 			}
 			break;
 		case EInterceptorPosition.Right:
-			if(m_InterceptorCurveSide == EInterceptorCurveSide.LeftSide)
+			if(m_InterceptorCurveSide == EInterceptorCurveSide.Left)
 			{
 				m_SelectedCurveX = leftSideCurve2;
 			}
@@ -293,7 +293,7 @@ public class Interceptor : ObstacleScript {
 			}
 			break;
 		case EInterceptorPosition.Left:
-			if(m_InterceptorCurveSide == EInterceptorCurveSide.LeftSide)
+			if(m_InterceptorCurveSide == EInterceptorCurveSide.Left)
 			{
 				m_SelectedCurveX = leftSideCurve3;
 			}

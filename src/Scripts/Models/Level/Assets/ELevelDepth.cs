@@ -2,5 +2,6 @@ public enum ELevelDepth
 {
 	TopLayer = 0,
 	MiddleLayer,
+	Closest,
 	Count
 }

@@ -195,7 +195,7 @@ public class BlackScreenFader1 : MonoBehaviourSingletonPersistent<BlackScreenFad
 		MonoBehaviourSingletonPersistent<BlackScreenFader1>.Instance.m_FadeDurationSeconds = duration;
 	}
 
-	public static IEnumerator Fade(EFade fade, bool isFullFade)
+	public static IEnumerator Fade(EFade fade, bool isFullFade = true)
 	{
 		if (fade == EFade.In)
 		{

@@ -201,7 +201,7 @@ public class BlackScreenFader2 : MonoBehaviourSingletonPersistent<BlackScreenFad
 		}
 	}
 
-	public static IEnumerator Fade(EFade fade, bool isFullFade)
+	public static IEnumerator Fade(EFade fade, bool isFullFade = false)
 	{
 		if (fade == EFade.In)
 		{

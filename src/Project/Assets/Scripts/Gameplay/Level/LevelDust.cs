@@ -1,5 +1,7 @@
 using UnityEngine;
 
+// ELevelDustMode is built from Assets/Scripts/Levels/Level.cs (the fuller copy); this copy stays out of the build.
+#if false
 public enum ELevelDustMode
 {
 	Normal,
@@ -8,6 +10,7 @@ public enum ELevelDustMode
 	Overdrive,
 	GameOver
 }
+#endif
 
 public class LevelDust : LevelSpeed
 {

@@ -43,7 +43,7 @@ public class CrateData : MonoBehaviourSingletonPersistent<CrateData> {
 
 			// Get root attributes
 			m_EmptyProbability = float.Parse( headerNode.Attributes["Empty"].Value, CultureInfo.InvariantCulture);
-			m_ContainerProbability = float.Parse( headerNode.Attributes["Empty"].Value, CultureInfo.InvariantCulture);
+			m_ContainerProbability = float.Parse( headerNode.Attributes["Container"].Value, CultureInfo.InvariantCulture);
 			m_MaxProbability = (m_EmptyProbability + m_ContainerProbability );
 			
 			// Get itens

@@ -1,0 +1,27 @@
+public enum EPopupType
+{
+  Invalid = 0,
+  BuyConfirmation,
+  BuyConsumable,
+  BuyPremium,
+  BuyShip,
+  DailyReward,
+  ExitConfirmation,
+  Feedback,
+  FullLives,
+  GameOver,
+  Info,
+  Language,
+  LevelUp,
+  LevelWarp,
+  NewRecord,
+  NewRecordPost,
+  NoLives,
+  Pause,
+  PerkInfo,
+  PerkUpgrade,
+  RankingDetails,
+  Resurrect,
+  SelectWeapon,
+  Shop
+}

@@ -1,0 +1,6 @@
+public enum EScreenEffect
+{
+  BoosterActivation = 0,
+  RiskyDodge,
+  Shield
+}

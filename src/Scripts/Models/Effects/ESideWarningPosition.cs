@@ -1,0 +1,5 @@
+public enum ESideWarningPosition
+{
+  Left = 0,
+  Right
+}

@@ -1,0 +1,8 @@
+public enum ETextStripeColor
+{
+  Blue = 0,
+  Empty,
+  HalfBlue,
+  SolidBlue,
+  White
+}

@@ -1,0 +1,6 @@
+public enum ETextStripeSize
+{
+  Small = 0,
+  Normal,
+  Big
+}

@@ -1,0 +1,4 @@
+public enum MoveType
+{
+  TypeTime = 0
+}

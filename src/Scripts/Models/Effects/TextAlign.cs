@@ -1,0 +1,7 @@
+public enum TextAlign
+{
+  Left = 0,
+  Center,
+  Right,
+  ScreenCenter
+}

@@ -1,0 +1,5 @@
+public enum TextColor
+{
+  White = 0,
+  Golden
+}

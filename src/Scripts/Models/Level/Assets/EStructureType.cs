@@ -1,0 +1,8 @@
+public enum EStructureType
+{
+  CenterStructure = 0,
+  LeftSideStructure,
+  RightSideStructure,
+  SideStructure,
+  SideStructureRotating
+}

@@ -1,0 +1,5 @@
+public enum ETunnelPieceName
+{
+  FloorTrain1 = 0,
+  FloowConnector
+}

@@ -1,0 +1,6 @@
+public enum ETunnelPieceType
+{
+  Floor = 0,
+  Wall,
+  PathMarker
+}

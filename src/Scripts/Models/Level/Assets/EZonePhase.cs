@@ -1,0 +1,6 @@
+public enum EZonePhase
+{
+  None = 0,
+  OrbField,
+  HazardZone
+}

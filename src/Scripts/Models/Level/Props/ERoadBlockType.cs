@@ -1,0 +1,6 @@
+public enum ERoadBlockType
+{
+  Center = 0,
+  Left,
+  Right
+}

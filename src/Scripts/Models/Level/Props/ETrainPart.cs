@@ -1,0 +1,7 @@
+public enum ETrainPart
+{
+  Engine = 0,
+  FirstCargo,
+  OtherCargo,
+  LastCargo
+}

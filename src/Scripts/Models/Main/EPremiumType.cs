@@ -1,0 +1,7 @@
+public enum EPremiumType
+{
+  Cubes = 0,
+  ExtraLife,
+  FullLives,
+  Orbs
+}

@@ -1,0 +1,7 @@
+public enum ESceneType
+{
+  Invalid = 0,
+  Menus,
+  InGame,
+  Credits
+}

@@ -1,0 +1,5 @@
+public enum EShipEquipMode
+{
+  Consumables = 0,
+  Perks
+}

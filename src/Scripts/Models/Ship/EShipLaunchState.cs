@@ -1,0 +1,7 @@
+public enum EShipLaunchState
+{
+  Preparation = 0,
+  Wait,
+  Launch,
+  Finished
+}

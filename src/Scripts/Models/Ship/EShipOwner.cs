@@ -1,0 +1,4 @@
+public enum EShipOwner
+{
+  Player = 0
+}

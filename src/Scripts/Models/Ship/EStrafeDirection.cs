@@ -1,0 +1,6 @@
+public enum EStrafeDirection
+{
+  None = 0,
+  Left,
+  Right
+}

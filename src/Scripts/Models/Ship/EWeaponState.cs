@@ -1,0 +1,7 @@
+public enum EWeaponState
+{
+  Idle = 0,
+  Targeting,
+  LockedOn,
+  WaitToTarget
+}

@@ -1,0 +1,6 @@
+public enum EWeaponType
+{
+  Plasma = 0,
+  Laser,
+  Max
+}
