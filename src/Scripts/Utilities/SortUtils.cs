@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using SocialNetworking;
+using static SocialNetworking;
 
 public class SortUtils
 {

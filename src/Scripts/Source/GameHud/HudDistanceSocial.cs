@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Linq;
-using SocialNetworking;
+using static SocialNetworking;
 
 public class HudDistanceSocial : HudDistanceBase
 {
@@ -366,7 +366,7 @@ public class HudDistanceSocial : HudDistanceBase
 
                 distanceGroup.IncreasePlayerRank();
 
-                FacebookUser player = MonoBehaviourSingletonPersistent<SocialNetworking.SocialNetworking>.Instance.facebookMe;
+                FacebookUser player = MonoBehaviourSingletonPersistent<SocialNetworking>.Instance.facebookMe;
                 FriendDistanceData data = distanceGroup.GetData(player.id);
                 HudDistanceSocial distanceView = distanceGroup.PlayerDistance;
                 int rank = data.ranking - distanceGroup.PlayerRankUp;
@@ -391,7 +391,7 @@ public class HudDistanceSocial : HudDistanceBase
         {
             if (ConnectionTester.Connection == true && distanceGroup.IsLeaderboard() == true && FB.IsLoggedIn)
             {
-                FacebookUser player = MonoBehaviourSingletonPersistent<SocialNetworking.SocialNetworking>.Instance.facebookMe;
+                FacebookUser player = MonoBehaviourSingletonPersistent<SocialNetworking>.Instance.facebookMe;
                 FriendDistanceData data = distanceGroup.GetData(player.id);
                 SetProfileIcon(data.profileImage);
                 int rank = data.ranking - distanceGroup.PlayerRankUp;

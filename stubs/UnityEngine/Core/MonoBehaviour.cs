@@ -1,0 +1,31 @@
+// Stand-in for UnityEngine's MonoBehaviour (the engine can't be had here): the game's scripts, with coroutines and Invoke.
+using System;
+using System.Collections;
+using System.Reflection;
+
+namespace UnityEngine
+{
+  public class MonoBehaviour : Behaviour
+  {
+    internal bool m_Awoken, m_EnableCalled, m_Started;
+
+    public Coroutine StartCoroutine(IEnumerator routine) { return Scheduler.Start(this, routine, null); }
+    public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+    public Coroutine StartCoroutine(string methodName, object value)
+    {
+      MethodInfo m = Lifecycle.FindMethod(GetType(), methodName, value != null ? 1 : 0) ?? Lifecycle.FindMethod(GetType(), methodName, 1 - (value != null ? 1 : 0));
+      if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+      object[] args = m.GetParameters().Length == 1 ? new[] { value } : null;
+      return Scheduler.Start(this, (IEnumerator)m.Invoke(this, args), methodName);
+    }
+    public void StopCoroutine(string methodName) { Scheduler.Stop(this, c => c.m_MethodName == methodName); }
+    public void StopCoroutine(IEnumerator routine) { Scheduler.Stop(this, c => c.m_Routine == routine); }
+    public void StopCoroutine(Coroutine routine) { Scheduler.Stop(this, c => c == routine); }
+    public void StopAllCoroutines() { Scheduler.Stop(this, c => true); }
+
+    public void Invoke(string methodName, float time) { Invoker.Add(this, methodName, time); }
+    public void CancelInvoke() { Invoker.Cancel(this, null); }
+    public void CancelInvoke(string methodName) { Invoker.Cancel(this, methodName); }
+    public bool IsInvoking(string methodName) { return Invoker.IsInvoking(this, methodName); }
+  }
+}

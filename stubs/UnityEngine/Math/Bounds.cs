@@ -1,0 +1,35 @@
+// Stand-in for UnityEngine's Bounds (the engine can't be had here): an axis-aligned box from center and extents.
+using System;
+
+namespace UnityEngine
+{
+  public struct Bounds
+  {
+    public Vector3 center;
+    public Vector3 extents;
+
+    public Bounds(Vector3 center, Vector3 size) { this.center = center; this.extents = size * 0.5f; }
+
+    public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
+    public Vector3 min { get { return center - extents; } }
+    public Vector3 max { get { return center + extents; } }
+
+    // Grows to take in the point.
+    public void Encapsulate(Vector3 point)
+    {
+      Vector3 lo = min, hi = max;
+      lo = new Vector3(Math.Min(lo.x, point.x), Math.Min(lo.y, point.y), Math.Min(lo.z, point.z));
+      hi = new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z));
+      extents = (hi - lo) * 0.5f;
+      center = lo + extents;
+    }
+
+    public void Encapsulate(Bounds bounds)
+    {
+      Encapsulate(bounds.min);
+      Encapsulate(bounds.max);
+    }
+
+    public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
+  }
+}
