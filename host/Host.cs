@@ -1,0 +1,225 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+// The Unity player's part: a fresh start on a save folder, the boot scene, the frame loop, and the script commands.
+// Tests go through the same start: Host.Start(folder); Host.RunToMenus(); Host.Run(lines) or Host.Command(line).
+public static class Host
+{
+  // Where the commands' output goes (show, errors of the script); tests may swap it for a StringWriter.
+  public static TextWriter Out = Console.Out;
+
+  // The folder holding the data files (TextData.xml, PocketData/, ...): Data/ beside the program, else src/Data up the tree.
+  public static string DataFolder = FindDataFolder();
+
+  // The device the player runs on: an Android phone (the back key, touches), as GameSettings reads it at the first start.
+  public static RuntimePlatform Platform = RuntimePlatform.Android;
+
+  // Starts the program afresh on that save folder: the game's static state as in a new process, the engine emptied,
+  // PlayerPrefs read from the folder, the scene builders set, the boot scene built.
+  public static void Start(string saveFolder)
+  {
+    Directory.CreateDirectory(saveFolder);
+    EngineHost.Platform = Platform;
+    ResetGameStatics();
+    EngineHost.PersistentDataPath = saveFolder;
+    EngineHost.Reset();
+    EngineHost.SceneBuilder = Scenes.Build;
+    EngineHost.ResourceLoader = Scenes.LoadResource;
+    Scenes.BuildBoot();
+  }
+
+  // Runs frames until the menus are up (MenuHub started and its fade-in done, the loading screen gone) or maxSeconds of game time pass.
+  public static bool RunToMenus(float maxSeconds = 60f)
+  {
+    return EngineHost.RunUntil(MenusUp, maxSeconds) && EngineHost.RunUntil(() => !BlackScreenFader1.IsFading, 5f);
+  }
+
+  public static bool MenusUp()
+  {
+    MenuHub hub = MenuHub.Instance;
+    return hub != null && (bool)Scenes.Get(hub, "m_Initialized") && !LoadingScreen.Active;
+  }
+
+  // Runs script lines until the end or `quit` (or the game's Application.Quit); false if it stopped on quit.
+  public static bool Run(IEnumerable<string> lines)
+  {
+    foreach (string line in lines)
+      if (!Command(line)) return false;
+    return true;
+  }
+
+  // One script line; false on `quit` or when the game asked to quit.
+  public static bool Command(string line)
+  {
+    string[] a = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+    if (a.Length == 0 || a[0].StartsWith("#")) return true;
+    switch (a[0])
+    {
+      case "wait": EngineHost.RunSeconds(F(a[1])); break;
+      case "tap": Tap(F(a[1]), F(a[2])); break;
+      case "swipe": Swipe(a[1]); break;
+      case "drag": Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4]), F(a[5])); break;
+      case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
+      case "send": Send(a[1], a[2], a.Length > 3 ? a[3] : null); break;
+      case "show": foreach (string text in Shown()) Out.WriteLine(text); break;
+      case "quit": return false;
+      default: Out.WriteLine("unknown command: " + line); break;
+    }
+    return !EngineHost.QuitRequested;
+  }
+
+  // A finger down and up at screen pixels (origin bottom-left).
+  public static void Tap(float x, float y)
+  {
+    EngineHost.TouchDown(0, x, y);
+    EngineHost.Frame();
+    EngineHost.TouchUp(0, x, y);
+    EngineHost.Frame();
+  }
+
+  // A quick finger stroke across half the screen from its centre.
+  public static void Swipe(string direction)
+  {
+    float cx = Screen.width * 0.5f, cy = Screen.height * 0.5f, d = Screen.width * 0.4f;
+    switch (direction.ToLowerInvariant())
+    {
+      case "left": Drag(cx + d * 0.5f, cy, cx - d * 0.5f, cy, 0.1f); break;
+      case "right": Drag(cx - d * 0.5f, cy, cx + d * 0.5f, cy, 0.1f); break;
+      case "up": Drag(cx, cy - d * 0.5f, cx, cy + d * 0.5f, 0.1f); break;
+      case "down": Drag(cx, cy + d * 0.5f, cx, cy - d * 0.5f, 0.1f); break;
+      default: Out.WriteLine("unknown swipe direction: " + direction); break;
+    }
+  }
+
+  // A finger down at (x1, y1), moved each frame to (x2, y2) over that many seconds, then lifted.
+  public static void Drag(float x1, float y1, float x2, float y2, float seconds)
+  {
+    int steps = Math.Max(1, (int)Math.Round(seconds / EngineHost.FrameTime));
+    EngineHost.TouchDown(0, x1, y1);
+    EngineHost.Frame();
+    for (int i = 1; i <= steps; i++)
+    {
+      float t = (float)i / steps;
+      EngineHost.TouchMove(0, x1 + (x2 - x1) * t, y1 + (y2 - y1) * t);
+      EngineHost.Frame();
+    }
+    EngineHost.TouchUp(0, x2, y2);
+    EngineHost.Frame();
+  }
+
+  // A key pressed for one frame and released the next.
+  public static void Key(KeyCode key)
+  {
+    EngineHost.PressKey(key);
+    EngineHost.Frame();
+    EngineHost.Frame();
+  }
+
+  // What a tk2d button wired in the scene does: the message to the object named so, with the tk2dUIItem named item if given.
+  public static void Send(string objectName, string method, string itemName)
+  {
+    GameObject target = GameObject.Find(objectName);
+    if (target == null) { Out.WriteLine("send: no active object named " + objectName); return; }
+    if (itemName == null) target.SendMessage(method);
+    else
+    {
+      GameObject itemObject = GameObject.Find(itemName);
+      tk2dUIItem item = itemObject != null ? itemObject.GetComponent<tk2dUIItem>() : null;
+      if (item == null) { Out.WriteLine("send: no active tk2dUIItem named " + itemName); return; }
+      target.SendMessage(method, item);
+    }
+    EngineHost.Frame();
+  }
+
+  // The text of every active tk2dTextMesh (what the screen shows: the game hides texts by their layer), as "object: text".
+  public static List<string> Shown()
+  {
+    var list = new List<string>();
+    foreach (tk2dTextMesh mesh in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
+      if (!string.IsNullOrEmpty(mesh.text) && mesh.gameObject.layer != LayerUtils.LAYER_ID_HIDDEN && OnScreen(mesh))
+        list.Add(mesh.gameObject.name + ": " + mesh.text.Replace("\n", " / "));
+    return list;
+  }
+
+  // The player quitting: OnApplicationQuit on every script (SaveManager saves the lives there), then PlayerPrefs written.
+  public static void Quit()
+  {
+    foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+    {
+      MethodInfo m = mb.GetType().GetMethod("OnApplicationQuit", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+      if (m != null) m.Invoke(mb, null);
+    }
+    PlayerPrefs.Save();
+  }
+
+  // Not scaled to nothing, nor inside a closed popup or a menu moved out of sight.
+  static bool OnScreen(Component c)
+  {
+    if (c.transform.lossyScale.x == 0f) return false;
+    PopUp popup = c.GetComponentInParent<PopUp>();
+    if (popup != null && !popup.Visible) return false;
+    MenuBase menu = c.GetComponentInParent<MenuBase>();
+    return menu == null || Scenes.Get(menu, "m_TransitionState").ToString() != "Hidden";
+  }
+
+  static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+  static string FindDataFolder()
+  {
+    string beside = Path.Combine(AppContext.BaseDirectory, "Data");
+    if (Directory.Exists(beside)) return beside;
+    for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+      if (Directory.Exists(Path.Combine(d.FullName, "src", "Data"))) return Path.Combine(d.FullName, "src", "Data");
+    return beside;
+  }
+
+  // The game's static fields as a new process has them (Unity reloads them each start): their first values, kept at the first
+  // start, are put back (collections as fresh copies; a readonly collection refilled in place).
+  static List<(FieldInfo field, object value)> s_Statics;
+
+  static void ResetGameStatics()
+  {
+    if (s_Statics == null)
+    {
+      s_Statics = new List<(FieldInfo, object)>();
+      foreach (Type type in typeof(Tuner).Assembly.GetTypes())
+      {
+        if (type.ContainsGenericParameters) continue;
+        try { System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle); }
+        catch (TypeInitializationException e) { Out.WriteLine("static init of " + type.Name + ": " + e.InnerException?.Message); continue; }
+        foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+          if (!f.IsLiteral) s_Statics.Add((f, Copy(f.GetValue(null))));
+      }
+      return;
+    }
+    foreach (var (f, value) in s_Statics)
+    {
+      if (!f.IsInitOnly) f.SetValue(null, Copy(value));
+      else if (f.GetValue(null) is System.Collections.IList list && value is System.Collections.IList first && !list.IsFixedSize)
+      {
+        list.Clear();
+        foreach (object item in first) list.Add(item);
+      }
+      else if (f.GetValue(null) is System.Collections.IDictionary map && value is System.Collections.IDictionary firstMap)
+      {
+        map.Clear();
+        foreach (System.Collections.DictionaryEntry e in firstMap) map.Add(e.Key, e.Value);
+      }
+    }
+  }
+
+  static object Copy(object value)
+  {
+    if (value is Array array) return array.Clone();
+    if (value is System.Collections.ICollection && value.GetType().IsGenericType)
+    {
+      Type t = value.GetType();
+      try { return Activator.CreateInstance(t, value); } catch (MissingMethodException) { }
+    }
+    return value;
+  }
+}

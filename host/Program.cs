@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+
+// dotnet run --project host -- [script file]
+// Starts the game as the Unity player would, on the save folder ./save (or $PROGRAM_SAVE), and runs the script's
+// commands one a line: wait SECONDS, tap X Y, swipe left|right|up|down, drag X1 Y1 X2 Y2 SECONDS, key KEYCODE,
+// send OBJECT METHOD [ITEM], show, quit ('#' comments and blank lines skipped). With no script: runs to the menus and stops.
+public static class Program
+{
+  public static int Main(string[] args)
+  {
+    string save = Environment.GetEnvironmentVariable("PROGRAM_SAVE");
+    if (string.IsNullOrEmpty(save)) save = Path.Combine(Directory.GetCurrentDirectory(), "save");
+    Host.Start(save);
+    if (args.Length > 0)
+    {
+      Host.Run(File.ReadAllLines(args[0]));
+    }
+    else if (Host.RunToMenus())
+    {
+      Console.WriteLine("[host] menus are up");
+      Host.Command("show");
+    }
+    else
+    {
+      Console.WriteLine("[host] stopped in scene \"" + UnityEngine.EngineHost.LoadedScene + "\" after " + UnityEngine.Time.time.ToString("0.0") + " s of game time");
+    }
+    Host.Quit();
+    return 0;
+  }
+}
