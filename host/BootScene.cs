@@ -8,6 +8,7 @@ public static partial class Scenes
 
   public static void BuildBoot()
   {
+    Unbuilt = null;
     // Tuning values of the Tuner prefab that the jobs need.
     Tuner tuner = Root<Tuner>("Tuner");
     SetAll(tuner,

@@ -32,10 +32,12 @@ public static class Host
     Scenes.BuildBoot();
   }
 
-  // Runs frames until the menus are up (MenuHub started and its fade-in done, the loading screen gone) or maxSeconds of game time pass.
-  public static bool RunToMenus(float maxSeconds = 60f)
+  // Runs frames until the menus are up (MenuHub started and its fade-in done, the loading screen gone); false if maxSeconds of
+  // game time pass first or the code loads a scene not built yet (from a fresh save: "InGame", the tutorial).
+  public static bool RunToMenus(float maxSeconds = 30f)
   {
-    return EngineHost.RunUntil(MenusUp, maxSeconds) && EngineHost.RunUntil(() => !BlackScreenFader1.IsFading, 5f);
+    return EngineHost.RunUntil(() => MenusUp() || Scenes.Unbuilt != null, maxSeconds) && Scenes.Unbuilt == null
+      && EngineHost.RunUntil(() => !BlackScreenFader1.IsFading, 5f);
   }
 
   public static bool MenusUp()
@@ -81,10 +83,10 @@ public static class Host
     EngineHost.Frame();
   }
 
-  // A quick finger stroke across half the screen from its centre.
+  // A quick finger stroke across the screen's middle (over half its narrow side).
   public static void Swipe(string direction)
   {
-    float cx = Screen.width * 0.5f, cy = Screen.height * 0.5f, d = Screen.width * 0.4f;
+    float cx = Screen.width * 0.5f, cy = Screen.height * 0.5f, d = Math.Min(Screen.width, Screen.height) * 0.6f;
     switch (direction.ToLowerInvariant())
     {
       case "left": Drag(cx + d * 0.5f, cy, cx - d * 0.5f, cy, 0.1f); break;
@@ -124,15 +126,29 @@ public static class Host
   {
     GameObject target = GameObject.Find(objectName);
     if (target == null) { Out.WriteLine("send: no active object named " + objectName); return; }
+    PopUp popup = target.GetComponentInParent<PopUp>();
+    if (popup != null && !popup.Visible) { Out.WriteLine("send: " + objectName + " is in a closed popup"); return; }
     if (itemName == null) target.SendMessage(method);
     else
     {
-      GameObject itemObject = GameObject.Find(itemName);
+      Transform inTarget = FindInChildren(target.transform, itemName);
+      GameObject itemObject = inTarget != null ? inTarget.gameObject : GameObject.Find(itemName);
       tk2dUIItem item = itemObject != null ? itemObject.GetComponent<tk2dUIItem>() : null;
       if (item == null) { Out.WriteLine("send: no active tk2dUIItem named " + itemName); return; }
       target.SendMessage(method, item);
     }
     EngineHost.Frame();
+  }
+
+  static Transform FindInChildren(Transform parent, string name)
+  {
+    foreach (Transform child in parent)
+    {
+      if (child.name == name && child.gameObject.activeInHierarchy) return child;
+      Transform found = FindInChildren(child, name);
+      if (found != null) return found;
+    }
+    return null;
   }
 
   // The text of every active tk2dTextMesh (what the screen shows: the game hides texts by their layer), as "object: text".

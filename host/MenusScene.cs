@@ -27,8 +27,11 @@ public static partial class Scenes
   {
     s_Shared.Clear();
     PreparePerkLookups(new[] { typeof(ShipPerks), typeof(LockedShipPerks) }.Concat(MenuPopups.Select(p => p.script)).ToArray());
+    // The menus' 2D camera: one world unit a screen pixel, looking down +z at the origin.
     Camera ortho = Root<Camera>("CameraOrtho");
     ortho.orthographic = true;
+    ortho.orthographicSize = Screen.height * 0.5f;
+    ortho.transform.position = new Vector3(0f, 0f, -500f);
     Root<Camera>("CameraScene");
     Root<Light>("SceneLight");
 
@@ -43,6 +46,8 @@ public static partial class Scenes
     Share(Root<DialogManager>("DialogManager"));
     MenuTouchScript touch = Share(Root<MenuTouchScript>("MenuTouchScript"));
     Set(touch, "orthoCamera", ortho);
+    Set(touch, "shipMask", (LayerMask)(1 << ShipLayer));
+    Root<MoveObject>("MoveObject");
     Root<MenuResponderKeys>("MenuResponderKeys");
     Set(Root<SaveManager>("SaveManager"), "menuScene", true);
 
@@ -77,7 +82,11 @@ public static partial class Scenes
     }
     Set(hub, "buttonPlay", Button(hub.gameObject, "ButtonPlay", hub.gameObject, "OnButtonPlay"));
     Set(hub, "buttonBuyShip", Button(hub.gameObject, "ButtonBuyShip", hub.gameObject, "BuyShip"));
-    Set(hub, "shipTapArea", Child(hub.gameObject, "ShipTapArea", typeof(BoxCollider)));
+    // The area around the ship in the middle of the screen that a tap hits (MenuTouchScript casts a ray at it).
+    GameObject tapArea = Child(hub.gameObject, "ShipTapArea", typeof(BoxCollider));
+    tapArea.GetComponent<BoxCollider>().size = new Vector3(300f, 300f, 10f);
+    tapArea.layer = ShipLayer;
+    Set(hub, "shipTapArea", tapArea);
 
     BuildMenuPanels();
     BuildPopups();
@@ -85,6 +94,8 @@ public static partial class Scenes
     foreach (GameObject root in s_Roots) Fill(root);
     s_Shared.Clear();
   }
+
+  static int ShipLayer { get { return LayerMask.NameToLayer("player"); } }
 
   static T Share<T>(T c) where T : Component { s_Shared[typeof(T)] = c; return c; }
 
@@ -128,6 +139,10 @@ public static partial class Scenes
     Set(ships, "launchDustCurve", Curve());
     Set(ships, "launchDustEmissionCurve", Curve());
     Set(ships, "launchDustSystem", Children<ParticleSystem>(ships, "LaunchDust1", "LaunchDust2"));
+    MenuLaunchPoses poses = Child<MenuLaunchPoses>(ships, "LaunchPoses");
+    SetAll(poses, "stepCount", 3, "scaleMin", 0.8f, "scaleMax", 1.2f,
+      "stepRotations", new[] { new Vector3(0f, 30f, 10f), new Vector3(0f, -30f, -10f), new Vector3(20f, 0f, 0f) });
+    Set(ships, "launchPoses", poses);
   }
 
   static AnimationCurve Curve() { return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)); }
@@ -157,10 +172,11 @@ public static partial class Scenes
   {
     LockedShipPerks locked = Share(Root<LockedShipPerks>("LockedShipPerks"));
     Set(locked, "iconScale", Vector3.one);
-        var icons = new GameObject[8];
-    for (int i = 0; i < 8; i++) icons[i] = Button(locked.gameObject, "LockedIcon" + (i + 1), locked.gameObject, "OnClick");
+        // Layouts for three (0-4), two (5-8) and one (9-11) consumable perks after dodge and weapon.
+    var icons = new GameObject[12];
+    for (int i = 0; i < 12; i++) icons[i] = Button(locked.gameObject, "LockedIcon" + (i + 1), locked.gameObject, "OnClick");
     Set(locked, "perkIcon", icons);
-    Set(locked, "perkLevel", Children<HudCounter>(locked, Numbered("LockedPerkLevel", 8)));
+    Set(locked, "perkLevel", Children<HudCounter>(locked, Numbered("LockedPerkLevel", 12)));
   }
 
   static void BuildShipConsumables()

@@ -18,7 +18,7 @@ public static class Program
     }
     else if (Host.RunToMenus())
     {
-      Console.WriteLine("[host] menus are up");
+      Console.WriteLine("[host] menus are up after " + UnityEngine.Time.time.ToString("0.0") + " s of game time");
       Host.Command("show");
     }
     else

@@ -13,16 +13,22 @@ public static partial class Scenes
   static readonly List<GameObject> s_Roots = new List<GameObject>();
   static readonly Assembly s_Game = typeof(Tuner).Assembly;
 
+  // The last scene the code loaded that has no builder yet (null while every load was built).
+  public static string Unbuilt;
+
   // EngineHost.SceneBuilder: the scene the code loads by name.
   public static void Build(string scene)
   {
+    Unbuilt = null;
     switch (scene)
     {
       case SplashEN: case SplashCHS: BuildSimpleSplash(); break;
       case "GameSplash": BuildGameSplash(); break;
       case "Menus": BuildMenus(); break;
-      // "InGame", "PromoInGame" and "Credits" are built by their own issues: add their builders here.
-      default: Debug.Log("[host] the scene \"" + scene + "\" isn't built yet"); break;
+      case "InGame": BuildInGame(false); break;
+      case "PromoInGame": BuildInGame(true); break;
+      // "Credits" is built by its own issue: add its builder here.
+      default: Unbuilt = scene; Debug.Log("[host] the scene \"" + scene + "\" isn't built yet"); break;
     }
     Wake();
   }
@@ -35,8 +41,16 @@ public static partial class Scenes
     var go = new GameObject(name);
     go.SetActive(false);
     s_Roots.Add(go);
-    foreach (Type t in components) go.AddComponent(t);
+    foreach (Type t in components) Add(go, t);
     return go;
+  }
+
+  // A component as the editor adds it: a particle system comes with its renderer.
+  static Component Add(GameObject go, Type type)
+  {
+    Component c = go.AddComponent(type);
+    if (type == typeof(ParticleSystem)) go.AddComponent<ParticleSystemRenderer>();
+    return c;
   }
 
   static T Root<T>(string name) where T : Component { return Root(name, typeof(T)).GetComponent<T>(); }
@@ -45,7 +59,7 @@ public static partial class Scenes
   {
     var go = new GameObject(name);
     go.transform.parent = parent.transform;
-    foreach (Type t in components) go.AddComponent(t);
+    foreach (Type t in components) Add(go, t);
     return go;
   }
 
@@ -57,7 +71,7 @@ public static partial class Scenes
   static GameObject Prefab(string name, params Type[] components)
   {
     GameObject go = EngineHost.NewPrefab(name);
-    foreach (Type t in components) go.AddComponent(t);
+    foreach (Type t in components) Add(go, t);
     return go;
   }
 

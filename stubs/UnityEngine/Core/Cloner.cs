@@ -16,6 +16,7 @@ namespace UnityEngine
 
     internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation, Transform parent)
     {
+      if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
       GameObject source = original as GameObject ?? (original as Component)?.m_GameObject;
       if (source == null)
       {

@@ -32,21 +32,23 @@ namespace UnityEngine
     // True once the player has closed (Application.Quit() at the end of its frame, or Quit()); the host stops running frames.
     public static bool QuitRequested { get; set; }
 
-    // The player closes: every script of an active object gets OnApplicationQuit, and QuitRequested turns true.
+    // The player closes (once): every script of an active object gets OnApplicationQuit, PlayerPrefs are written as Unity
+    // writes them on quitting, and QuitRequested turns true.
     public static void Quit()
     {
       World.s_QuitPending = false;
+      if (QuitRequested) return;
       QuitRequested = true;
       foreach (MonoBehaviour mb in World.s_Behaviours.ToArray())
         if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Lifecycle.Call(mb, "OnApplicationQuit");
+      PlayerPrefs.Save();
     }
 
     // Every Debug.LogError / LogException message (exceptions thrown by scripts are logged so and the frame goes on).
     public static List<string> Errors { get; } = new List<string>();
 
-    // The name of the scene loaded last (also Application.loadedLevelName), and whether a load waits for the end of the frame.
+    // The name of the scene loaded last (also Application.loadedLevelName).
     public static string LoadedScene { get { return Application.s_LoadedLevelName; } }
-    public static bool LoadPending { get { return World.s_PendingLevel != null; } }
 
     // Sets Screen.width, Screen.height (and Screen.dpi); the default is a 640x960 portrait screen at 326 dpi (a retina phone; TouchKit designs for 320x480).
     public static void SetScreen(int width, int height, float dpi = DefaultScreenDpi)
@@ -67,9 +69,6 @@ namespace UnityEngine
 
     // An inactive, out-of-scene object to build a prefab on: its scripts get no Awake until a copy is instantiated; it survives loads.
     public static GameObject NewPrefab(string name) { return new GameObject(name) { m_IsAsset = true }; }
-
-    // Loads a scene as Application.LoadLevel would, at the end of the next Frame().
-    public static void LoadScene(string name) { Application.LoadLevel(name); }
 
     // One frame in Unity's order: time and input move on; Start for new scripts; the fixed steps due (FixedUpdate, then
     // WaitForFixedUpdate resumes); Start for scripts added since; Update, then yield null / WaitForSeconds / AsyncOperation

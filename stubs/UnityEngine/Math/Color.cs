@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Color (the engine can't be had here): an RGBA value with Unity's constants and arithmetic.
+// Stand-in for UnityEngine's Color (the engine can't be had here): an RGBA value.
 namespace UnityEngine
 {
   public struct Color
@@ -13,28 +13,6 @@ namespace UnityEngine
 
     public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
     public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-
-    public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
-    public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
-    public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
-    public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
-    public static Color operator *(float d, Color a) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
-    public static Color operator /(Color a, float d) { return new Color(a.r / d, a.g / d, a.b / d, a.a / d); }
-
-    public static bool operator ==(Color a, Color b)
-    {
-      float dr = a.r - b.r, dg = a.g - b.g, db = a.b - b.b, da = a.a - b.a;
-      return dr * dr + dg * dg + db * db + da * da < 9.9999994E-11f;
-    }
-
-    public static bool operator !=(Color a, Color b) { return !(a == b); }
-
-    public override bool Equals(object other)
-    {
-      return other is Color c && r.Equals(c.r) && g.Equals(c.g) && b.Equals(c.b) && a.Equals(c.a);
-    }
-
-    public override int GetHashCode() { return r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1); }
 
     public override string ToString()
     {

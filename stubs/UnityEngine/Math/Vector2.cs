@@ -12,7 +12,6 @@ namespace UnityEngine
 
     public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 
-    public float sqrMagnitude { get { return x * x + y * y; } }
     public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
     // t is clamped to [0, 1].
@@ -22,20 +21,7 @@ namespace UnityEngine
       return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
     }
 
-    public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
     public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-    public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
-    public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-    public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
-    public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
-
-    // Unity's == treats vectors closer than 1e-5 as equal.
-    public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 9.9999994E-11f; }
-    public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
-
-    public override bool Equals(object other) { return other is Vector2 v && x.Equals(v.x) && y.Equals(v.y); }
-
-    public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
 
     public override string ToString()
     {

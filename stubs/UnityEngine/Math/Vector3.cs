@@ -97,7 +97,6 @@ namespace UnityEngine
 
     public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
     public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-    public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
     public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
     public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
     public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
@@ -106,7 +105,6 @@ namespace UnityEngine
     public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 9.9999994E-11f; }
     public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
 
-    public static implicit operator Vector2(Vector3 v) { return new Vector2(v.x, v.y); }
     public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0f); }
 
     public override bool Equals(object other)

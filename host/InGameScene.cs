@@ -1,0 +1,396 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+// The "InGame" scene (and "PromoInGame", the same scene in promo mode): Game with its managers, prefab pools, HUD, popups and
+// cameras, under the names GameObject.Find looks for. Lists, prefabs and shared objects are wired here; Fill() blanks the rest.
+public static partial class Scenes
+{
+  // Popups of a run, by type (two shops: one may open over the other, as in the menus).
+  static readonly (EPopupType type, Type script)[] InGamePopups =
+  {
+    (EPopupType.Pause, typeof(PausePopUp)), (EPopupType.Resurrect, typeof(ResurrectPopUp)),
+    (EPopupType.GameOver, typeof(GameOverPopUp)), (EPopupType.NewRecord, typeof(NewRecordPopUp)),
+    (EPopupType.NewRecordPost, typeof(NewRecordPostPopUp)), (EPopupType.LevelUp, typeof(LevelupPopUp)),
+    (EPopupType.LevelWarp, typeof(LevelWarpPopUp)), (EPopupType.ExitConfirmation, typeof(ExitConfirmationPopUp)),
+    (EPopupType.NoLives, typeof(NoLivesPopUp)), (EPopupType.Feedback, typeof(FeedbackPopUp)),
+    (EPopupType.Info, typeof(InfoPopUp)), (EPopupType.Shop, typeof(ShopPopUp)), (EPopupType.Shop, typeof(ShopPopUp)),
+    (EPopupType.BuyPremium, typeof(BuyPremiumPopUp)), (EPopupType.FullLives, typeof(FullLivesPopUp)),
+    (EPopupType.BuyConfirmation, typeof(BuyConfirmationPopUp)),
+  };
+
+  // The menus' own scripts are not in this scene: references to them stay empty.
+  static readonly Type[] s_MenuOnly = { typeof(MenuHub), typeof(PlayerShips), typeof(ShipPerks), typeof(LockedShipPerks), typeof(CharacterManager), typeof(MenuTouchScript) };
+
+  static readonly List<TextStripe> s_InGameStripes = new List<TextStripe>();
+
+  static void BuildInGame(bool promo)
+  {
+    Debug.Log("DBG building InGame at " + Time.time);
+    s_Shared.Clear();
+    s_InGameStripes.Clear();
+    foreach (Type t in s_MenuOnly) s_NeverBlank.Add(t);
+
+    // Cameras: the HUD's, the scene's (with its script), the background's.
+    Camera ortho = Root<Camera>("CameraOrtho");
+    ortho.orthographic = true;
+    GameObject sceneCamera = Root("CameraScene", typeof(Camera), typeof(SceneCameraScript));
+    Share(sceneCamera.GetComponent<SceneCameraScript>());
+    Camera background = Root<Camera>("CameraBackground");
+    Root<Light>("SceneLight");
+    GameObject dust = Root("SpaceDust", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
+    Root<WorldOffset>("WorldOffset");
+
+    Game game = Root<Game>("Game");
+    Set(game, "cameraOrtho", ortho);
+    Set(game, "cameraScene", sceneCamera.GetComponent<Camera>());
+    Set(game, "cameraBackground", background);
+    Set(game, "sceneLoader", Child<SceneLoader>(game, "SceneLoader"));
+    Set(game, "levelEndSpeedCurve", Curve());
+    Set(game, "levelWarpSpeedCurve", Curve());
+    Set(game, "normalDustSize", 1f);
+    Set(game, "warpDustSize", 2f);
+    Set(game, "warpDustSpeedMultiplier", 2f);
+    Set(game, "overdriveDustSpeedMultiplier", 1.5f);
+
+    // Shared scene objects: every field of their type points at them.
+    Share(Root<SharedAssets>("SharedAssets"));
+    SoundManager sound = Share(Root<SoundManager>("SoundManager"));
+    Set(sound, "audioMenus", Text("Audio/AudioMenus.json"));
+    Set(sound, "audioIngame", Text("Audio/AudioIngame.json"));
+    Set(sound, "audioCredits", Text("Audio/AudioCredits.json"));
+    foreach (Type manager in new[] { typeof(EnemyManager), typeof(OrbManager), typeof(PickupManager), typeof(PlayerManager),
+      typeof(StructureManager), typeof(KaikuManager), typeof(LaneWarningManager), typeof(SideWarningManager), typeof(ParticleManager),
+      typeof(ScoreManager), typeof(ShakeManager), typeof(SpeedManager), typeof(MissionManager), typeof(BombManager),
+      typeof(CollisionManager), typeof(TunnelSegments), typeof(InGameBackground), typeof(IngameTouchScript), typeof(Tutorial),
+      typeof(BoosterActivation), typeof(CameraShake), typeof(LineNova) })
+      s_Shared[manager] = Root(manager.Name, manager).GetComponent(manager);
+    PopupManager popups = Share(Root<PopupManager>("PopUpManager"));
+
+    BuildInGamePools();
+    BuildInGameHud(game);
+    BuildInGamePopups(popups, game);
+
+    // Game's references to the managers and pools, and the stripes it waits for.
+    foreach (Component c in s_Shared.Values)
+      foreach (var f in typeof(Game).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+        if (f.FieldType == c.GetType()) f.SetValue(game, c);
+    Set(game, "allStripes", s_InGameStripes.ToArray());
+
+    foreach (GameObject root in s_Roots) { LinearCurves(root); Fill(root); }
+    foreach (Type t in s_MenuOnly) s_NeverBlank.Remove(t);
+    s_Shared.Clear();
+    foreach (var c in s_Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true))) if (c is PlayerShips || c is ShipPerks || c is MenuHub || c is CharacterManager) { string p = c.name; for (Transform t = c.transform.parent; t != null; t = t.parent) p = t.name + "/" + p; Debug.Log("DBG " + c.GetType().Name + " at " + p); }
+  }
+
+  // ---- prefab pools ----
+
+  static void BuildInGamePools()
+  {
+    Pool<PrefabCars>("PrefabCars", "prefabs", Levels<Car>("Car", 6));
+    Pool<PrefabCopters>("PrefabCopters", "prefabs", Levels<Copter>("Copter", 6));
+    Pool<PrefabChasers>("PrefabChasers", "prefabs", Levels<Chaser>("Chaser", 6));
+    Pool<PrefabInterceptors>("PrefabInterceptors", "prefabs", Levels<Interceptor>("Interceptor", 6, go =>
+    {
+      Child(go, "Afterburn", typeof(ParticleSystem));
+      Child(go, "charge", typeof(ParticleSystem));
+      Child(go, "projectile", typeof(MeshRenderer));
+    }));
+    PrefabTrains trains = Pool<PrefabTrains>("PrefabTrains", "prefabFrontEngine", Trains("TrainFrontEngine", ETrainPart.Engine));
+    SetAll(trains, "prefabFrontCargo", Trains("TrainFrontCargo", ETrainPart.OtherCargo),
+      "prefabBackEngine", Trains("TrainBackEngine", ETrainPart.Engine), "prefabBackCargo", Trains("TrainBackCargo", ETrainPart.OtherCargo));
+
+    PrefabPillars pillars = Share(Root<PrefabPillars>("PrefabPillars"));
+    foreach (string side in new[] { "Center", "Left", "Right" })
+    {
+      Set(pillars, "pillar" + side + "Prefab", Obstacle<Pillar>("Pillar" + side, 1, go => SetAll(go.GetComponent<Pillar>(),
+        "weakpointPart", Part(go, "Weakpoint"), "extraPart", Part(go, "Extra"),
+        "topAndLeftPart", Part(go, "TopAndLeft", typeof(PillarPiece)).GetComponent<PillarPiece>(),
+        "bottomAndRightPart", Part(go, "BottomAndRight", typeof(PillarPiece)).GetComponent<PillarPiece>())));
+      Set(pillars, "roadblock" + side + "Prefab", Obstacle<Roadblock>("Roadblock" + side, 1, go => SetAll(go.GetComponent<Roadblock>(),
+        "roadBlockType", Enum.Parse(typeof(ERoadBlockType), side),
+        "leftPart", Part(go, "Left"), "rightPart", Part(go, "Right"), "extraPart", Part(go, "Extra"))));
+    }
+
+    PrefabKaiku kaiku = Share(Root<PrefabKaiku>("PrefabKaiku"));
+    Set(kaiku, "queenPrefab", PoolPrefab<KaikuQueen>("KaikuQueen"));
+    Set(kaiku, "goosePrefab", PoolPrefab<KaikuQueen>("KaikuGoose"));
+
+    // The player's ships, one per hull: the ship's model (nudged) and the multiplier star.
+    PrefabShips ships = Share(Root<PrefabShips>("PrefabShips"));
+    var lookups = new ShipLookup[10];
+    for (int i = 0; i < 10; i++)
+    {
+      lookups[i] = Child<ShipLookup>(ships, "Ship" + (EShipHull)i);
+      GameObject ship = PoolPrefab<PlayerScript>("PlayerShip" + (EShipHull)i, go =>
+      {
+        go.GetComponent<BoxCollider>().size = new Vector3(4f, 2f, 4f);
+        Child(go, "ShipObject", typeof(NudgeObject));
+        Child(go, "MultiStar", typeof(AutoRotation));
+      }, typeof(BoxCollider));
+      SetAll(lookups[i], "shipType", (EShipHull)i, "shipObject", ship);
+    }
+    Set(ships, "shipLookups", lookups);
+
+    // The weapons by level: the drones at the ship's sides (laser or plasma) and the top drone.
+    PrefabWeapons weapons = Share(Root<PrefabWeapons>("PrefabWeapons"));
+    SetAll(weapons, "laserPrefab", Enumerable.Range(1, 10).Select(i => Weapon<WeaponBeam>("WeaponLaser" + i)).ToArray(),
+      "plasmaPrefab", Enumerable.Range(1, 10).Select(i => Weapon<WeaponPlasma>("WeaponPlasma" + i)).ToArray(),
+      "topDronePrefab", Enumerable.Range(1, 10).Select(i => Weapon<WeaponTopDrone>("WeaponTopDrone" + i)).ToArray());
+
+    PrefabPickups pickups = Share(Root<PrefabPickups>("PrefabPickups"));
+    SetAll(pickups, "pickupPoolCount", 3, "cratePoolCount", 3,
+      "levelEndRewardPrefab", Obstacle<LevelEndReward>("LevelEndReward", 1),
+      "orbBluePrefab", Orb("OrbBlue", EOrbColor.Blue), "orbGreenPrefab", Orb("OrbGreen", EOrbColor.Green),
+      "orbRedPrefab", Orb("OrbRed", EOrbColor.Red), "copterThiefPrefab", Obstacle<CopterThief>("CopterThief", 1));
+    foreach (EConsumableType type in new[] { EConsumableType.Bomb, EConsumableType.Boost, EConsumableType.Drone,
+      EConsumableType.Magnet, EConsumableType.Multiplier, EConsumableType.Shield })
+      Set(pickups, type.ToString().ToLowerInvariant() + "Prefab",
+        Obstacle<Pickup>("Pickup" + type, 1, go => Set(go.GetComponent<Pickup>(), "consumableType", type)));
+    ECrateType[] crateTypes = { ECrateType.Orb, ECrateType.Cube };
+    SetAll(pickups, "crateTypes", crateTypes, "cratePrefabs",
+      crateTypes.Select(t => Obstacle<Crate>("Crate" + t, 1, go => Set(go.GetComponent<Crate>(), "crateType", t))).ToArray());
+
+    PrefabTunnelPieces tunnel = Share(Root<PrefabTunnelPieces>("TunnelPieces"));
+    SetAll(tunnel, "floorPoolCount", 4, "wallPoolCount", 4, "asteroidWallCount", 2,
+      "floorPrefab", new[] { Piece("TunnelFloor", ETunnelPieceType.Floor, ETunnelPieceName.FloorTrain1) },
+      "wallPrefab", new[] { Piece("TunnelWall", ETunnelPieceType.Wall, ETunnelPieceName.FloorTrain1) },
+      "asteroidWallPrefab", Piece("TunnelAsteroidField", ETunnelPieceType.PathMarker, ETunnelPieceName.FloowConnector));
+    // How far apart the pieces come, by piece name.
+    SetAll(s_Shared[typeof(TunnelSegments)], "distanceBetweenTunnelAndPathMarker", 50f, "distanceBetweenPathMarkerAndTunnel", 50f,
+      "pieceDistanceNames", new[] { ETunnelPieceName.FloorTrain1, ETunnelPieceName.FloowConnector },
+      "pieceDistanceMin", new[] { 100f, 100f }, "pieceDistanceMax", new[] { 200f, 200f },
+      "piecePosMinX", new[] { 0f, 0f }, "piecePosMinY", new[] { 0f, 0f });
+
+    PrefabStructures structures = Share(Root<PrefabStructures>("Structures"));
+    SetAll(structures, "poolCount", 2,
+      "structurePrefabs", new[] { Structure("StructureCenter", EStructureType.CenterStructure) },
+      "leftStructurePrefabs", new[] { Structure("StructureLeft", EStructureType.LeftSideStructure) },
+      "rightStructurePrefabs", new[] { Structure("StructureRight", EStructureType.RightSideStructure) });
+
+    PrefabBackgroundObjects backgroundObjects = Share(Root<PrefabBackgroundObjects>("BackgroundObjects"));
+    SetAll(backgroundObjects, "asteroidCount", 2, "crystalCount", 2,
+      "asteroidPrefabs", new[] { PoolPrefab<BackgroundObject>("Asteroid", null, typeof(MeshRenderer)) },
+      "crystalPrefabs", new[] { PoolPrefab<BackgroundObject>("Crystal", null, typeof(MeshRenderer)) });
+
+    PrefabParticles particles = Share(Root<PrefabParticles>("PrefabParticles"));
+    SetAll(particles, "orbCollectPoolCount", 5, "consumableCollectPoolCount", 2,
+      "orbCollectPrefab", Effect("EffectCollectOrb"), "consumableCollectPrefab", Effect("EffectCollectPickup", "particle1"));
+
+    PrefabTouchEffects touch = Share(Root<PrefabTouchEffects>("PrefabTouchEffects"));
+    SetAll(touch, "swipeEffectCount", 2, "trailEffectCount", 2,
+      "swipeEffectPrefab", Effect("EffectTouchSwipe"), "trailEffectPrefab", Effect("EffectTouchTrail"));
+
+    // The particle effects ParticleManager copies.
+    ParticleManager effects = (ParticleManager)s_Shared[typeof(ParticleManager)];
+    SetAll(effects, "trailPrefab", Prefab("EnemyTrail", typeof(TrailRenderer)), "warpStopPrefab", Effect("WarpStop"));
+    foreach (string weapon in new[] { "beam", "plasma" })
+      foreach (string color in new[] { "Yellow", "Green", "Blue", "Red" })
+        Set(effects, weapon + color + "Explosion", Effect(weapon + color + "Explosion", "Particles"));
+  }
+
+  static T Pool<T>(string name, string field, GameObject[] prefabs) where T : PrefabsCoreScript
+  {
+    T pool = Share(Root<T>(name));
+    Set(pool, field, prefabs);
+    return pool;
+  }
+
+  // A prefab carrying the script (and the others given), wired by hand, then its other references blank and its curves linear.
+  static GameObject PoolPrefab<T>(string name, Action<GameObject> wire = null, params Type[] more) where T : Component
+  {
+    GameObject go = Prefab(name, new[] { typeof(T) }.Concat(more).ToArray());
+    wire?.Invoke(go);
+    LinearCurves(go);
+    Fill(go);
+    return go;
+  }
+
+  // A particle effect prefab (with particle children of those names).
+  static GameObject Effect(string name, params string[] children)
+  {
+    GameObject go = Prefab(name, typeof(ParticleSystem));
+    foreach (string child in children) Child(go, child, typeof(ParticleSystem));
+    return go;
+  }
+
+  // An obstacle prefab: tagged "obstacle" (PlayerScript looks for them), with a collider to be hit and shot and a renderer.
+  static GameObject Obstacle<T>(string name, int level, Action<GameObject> wire = null) where T : ObstacleScript
+  {
+    return PoolPrefab<T>(name, go =>
+    {
+      go.tag = "obstacle";
+      go.GetComponent<BoxCollider>().size = new Vector3(5f, 5f, 5f);
+      SetAll(go.GetComponent<T>(), "m_Type", s_ObstacleTypes[typeof(T)], "level", level, "normalScale", Vector3.one, "scaleFadeTime", 0.2f);
+      wire?.Invoke(go);
+    }, typeof(BoxCollider), typeof(MeshRenderer));
+  }
+
+  static readonly Dictionary<Type, EObstacleType> s_ObstacleTypes = new Dictionary<Type, EObstacleType>
+  {
+    { typeof(Car), EObstacleType.Car }, { typeof(Copter), EObstacleType.Copter }, { typeof(Train), EObstacleType.Train },
+    { typeof(Interceptor), EObstacleType.Interceptor }, { typeof(Chaser), EObstacleType.Chaser }, { typeof(Pillar), EObstacleType.Pillar },
+    { typeof(Roadblock), EObstacleType.RoadBlock }, { typeof(Orb), EObstacleType.Orb }, { typeof(Pickup), EObstacleType.Pickup },
+    { typeof(LevelEndReward), EObstacleType.LevelReward }, { typeof(Crate), EObstacleType.Crate }, { typeof(CopterThief), EObstacleType.CopterThief },
+  };
+
+  // A part of a gate (pillar or roadblock) with its own collider.
+  static GameObject Part(GameObject gate, string name, params Type[] more)
+  {
+    GameObject part = Child(gate, name, new[] { typeof(BoxCollider), typeof(MeshRenderer) }.Concat(more).ToArray());
+    part.GetComponent<BoxCollider>().size = new Vector3(5f, 5f, 5f);
+    return part;
+  }
+
+  static GameObject[] Levels<T>(string name, int count, Action<GameObject> wire = null) where T : ObstacleScript
+  {
+    return Enumerable.Range(1, count).Select(level => Obstacle<T>(name + level, level, wire)).ToArray();
+  }
+
+  static GameObject[] Trains(string name, ETrainPart part)
+  {
+    return Levels<Train>(name, 6, go => Set(go.GetComponent<Train>(), "trainPart", part));
+  }
+
+  static GameObject Orb(string name, EOrbColor color)
+  {
+    return Obstacle<Orb>(name, 1, go =>
+    {
+      Set(go.GetComponent<Orb>(), "orbColor", color);
+      Child(go, "NormalShine", typeof(ParticleSystem));
+      Child(go, "MultiplierShine", typeof(ParticleSystem));
+    });
+  }
+
+  // A weapon drone: its model (nudged), and the effects and bullets it copies.
+  static GameObject Weapon<T>(string name) where T : WeaponScript
+  {
+    return PoolPrefab<T>(name, go =>
+    {
+      GameObject model = Child(go, "WeaponObject", typeof(NudgeObject));
+      if (typeof(T) == typeof(WeaponBeam)) model.AddComponent<LaserBeam>();
+      SetAll(go.GetComponent<T>(), "chargeEffectPrefab", Effect(name + "Charge"), "flarePrefab", Effect(name + "Flare"),
+        "bulletPrefab", PoolPrefab<PlayerBullet>(name + "Bullet", null, typeof(BoxCollider)));
+    }, typeof(BoxCollider));
+  }
+
+  // A tunnel piece: its parts carry the renderers that take the tunnel's material.
+  static GameObject Piece(string name, ETunnelPieceType type, ETunnelPieceName pieceName)
+  {
+    return PoolPrefab<WorldBuildTunnelPiece>(name, go => SetAll(go.GetComponent<WorldBuildTunnelPiece>(),
+      "pieceType", type, "pieceName", pieceName, "worldBuildMoveTime", 1f, "pieces", new[] { Child(go, "Part", typeof(MeshRenderer)) }));
+  }
+
+  static GameObject Structure(string name, EStructureType type)
+  {
+    return PoolPrefab<StructureScript>(name, go => Set(go.GetComponent<StructureScript>(), "m_PieceType", type), typeof(MeshRenderer));
+  }
+
+  // ---- HUD ----
+
+  static void BuildInGameHud(Game game)
+  {
+    GameObject stripes = Root("TextStripes");
+    // The level title Level copies thirty times (found by name, so it stays in the scene).
+    Stripe(stripes, "StripePrefabLevelTitle", "TID_STAGE_LEVEL", ETextStripePosition.Center, false);
+    SetAll(game,
+      "stripeCurrencyTop", InGameStripe(stripes, "StripeCurrencyTop", "TID_COLLECT", ETextStripePosition.ScreenTop1),
+      "stripeCurrencyOrbs", InGameStripe(stripes, "StripeCurrencyOrbs", "TID_ORBS", ETextStripePosition.ScreenTop2, true),
+      "stripeCurrencyCubes", InGameStripe(stripes, "StripeCurrencyCubes", "TID_CUBES", ETextStripePosition.ScreenTop3, true));
+
+    var mission = (MissionManager)s_Shared[typeof(MissionManager)];
+    SetAll(mission,
+      "stripeMissionIncoming", InGameStripe(stripes, "StripeMissionIncoming", "TID_COLLECT_MISSION", ETextStripePosition.MissionStripe1),
+      "stripeMissionCompleted", InGameStripe(stripes, "StripeMissionCompleted", "TID_COLLECT_MISSION", ETextStripePosition.MissionStripe2),
+      "stripeMissionFailed", InGameStripe(stripes, "StripeMissionFailed", "TID_COLLECT_MISSION", ETextStripePosition.MissionStripe3));
+
+    var tutorial = (Tutorial)s_Shared[typeof(Tutorial)];
+    SetAll(tutorial,
+      "stripeTitle", InGameStripe(stripes, "StripeTutorialTitle", "TID_TUTORIAL", ETextStripePosition.Top),
+      "stripeEnding", InGameStripe(stripes, "StripeTutorialEnding", "TID_TUTORIAL", ETextStripePosition.Center),
+      "stripeOrbs", InGameStripe(stripes, "StripeTutorialOrbs", "TID_ORBS", ETextStripePosition.Center),
+      "stripeCar", InGameStripe(stripes, "StripeTutorialCar", "TID_COLLECT", ETextStripePosition.Center),
+      "stripeTrain", InGameStripe(stripes, "StripeTutorialTrain", "TID_COLLECT", ETextStripePosition.Center),
+      "stripeGate", InGameStripe(stripes, "StripeTutorialGate", "TID_COLLECT", ETextStripePosition.Center),
+      "stripeCheering", Enumerable.Range(1, 4).Select(i => InGameStripe(stripes, "StripeCheer" + i, "TID_CHEER_" + i, ETextStripePosition.Center)).ToArray(),
+      "orthoCamera", Get(game, "cameraOrtho"));
+
+    GameObject hud = Root("Hud");
+    Set(game, "finalOrbsCounter", FinalOrbs(hud, stripes));
+    Set(game, "hudCounterTextPrefab", CounterPrefab("HudCounterText"));
+    Set(game, "stripeCounterTextPrefab", CounterPrefab("StripeCounterText"));
+    Set(game, "stripeIcons", Enum.GetValues(typeof(EStripeIcon)).Cast<EStripeIcon>()
+      .Where(i => i != EStripeIcon.None && i != EStripeIcon.Max).Select(i =>
+      {
+        StripeIconLookup icon = Child<StripeIconLookup>(hud, "StripeIcon" + i);
+        SetAll(icon, "iconType", i, "iconObject", Prefab("Icon" + i, typeof(tk2dSprite), typeof(SpriteScale)));
+        return icon;
+      }).ToArray());
+  }
+
+  static TextStripe Stripe(GameObject parent, string name, string tid, ETextStripePosition position, bool counter)
+  {
+    TextStripe stripe = Child<TextStripe>(parent, name);
+    SetAll(stripe, "textTid", tid, "isTid", true, "stripeColor", ETextStripeColor.Blue, "stripeSize", ETextStripeSize.Normal,
+      "stripePosition", position, "scaleTime", 0.2f, "stayDuration", 2f, "isCounter", counter);
+    if (counter) Set(stripe, "counterPrefab", CounterPrefab(name + "Counter"));
+    return stripe;
+  }
+
+  static TextStripe InGameStripe(GameObject parent, string name, string tid, ETextStripePosition position, bool counter = false)
+  {
+    TextStripe stripe = Stripe(parent, name, tid, position, counter);
+    s_InGameStripes.Add(stripe);
+    return stripe;
+  }
+
+  static GameObject CounterPrefab(string name)
+  {
+    GameObject go = Prefab(name, typeof(HudCounter), typeof(SpriteScale));
+    SetAll(go.GetComponent<HudCounter>(), "digits", 6, "scale", 1f);
+    Fill(go);
+    return go;
+  }
+
+  static InGameFinalOrbs FinalOrbs(GameObject hud, GameObject stripes)
+  {
+    InGameFinalOrbs final = Child<InGameFinalOrbs>(hud, "FinalOrbs");
+    SetAll(final, "collectTime", 1f, "waitTime", 1f,
+      "stripeCollectedTitle", InGameStripe(stripes, "StripeFinalCollectedTitle", "TID_ORBS", ETextStripePosition.FinalOrbsCollectedTitle),
+      "stripeCollectedCounter", InGameStripe(stripes, "StripeFinalCollectedCounter", "", ETextStripePosition.FinalOrbsCollectedCounter, true),
+      "stripeTotalTitle", InGameStripe(stripes, "StripeFinalTotalTitle", "TID_ORBS", ETextStripePosition.FinalOrbsTotalTitle),
+      "stripeTotalCounter", InGameStripe(stripes, "StripeFinalTotalCounter", "", ETextStripePosition.FinalOrbsTotalCounter, true));
+    return final;
+  }
+
+  // ---- popups ----
+
+  static void BuildInGamePopups(PopupManager manager, Game game)
+  {
+    var popups = new List<PopUp>();
+    int shops = 0;
+    foreach (var (type, script) in InGamePopups)
+    {
+      string name = script.Name + (type == EPopupType.Shop && shops++ > 0 ? shops.ToString() : "");
+      var popup = (PopUp)Root(name, script).GetComponent(script);
+      Set(popup, "type", type);
+      if (popup is ShopPopUp)
+        SetAll(popup, "panelPrefab", Panel<PremiumItemPanel>("PremiumItemPanel"), "itemGlowOrbPrefab", Effect("ItemGlowOrb"),
+          "itemGlowCubePrefab", Effect("ItemGlowCube"), "itemGlowLifePrefab", Effect("ItemGlowLife"));
+      if (popup is ResurrectPopUp || popup is GameOverPopUp) Set(popup, "counterColor", "FFFFFF");
+      popups.Add(popup);
+    }
+    Set(manager, "popups", popups.ToArray());
+  }
+
+  // Curves the scene left empty rise from 0 to 1 over a second (approach, rise and speed curves move things through them).
+  static void LinearCurves(GameObject go)
+  {
+    foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
+      for (Type t = mb.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
+        foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
+          if (f.FieldType == typeof(AnimationCurve) && IsSerialized(f) && (f.GetValue(mb) == null || ((AnimationCurve)f.GetValue(mb)).length == 0))
+            f.SetValue(mb, Curve());
+  }
+}
