@@ -32,13 +32,15 @@ public static class Host
     Scenes.BuildBoot();
   }
 
-  // Runs frames until the menus are up (MenuHub started and its fade-in done, the loading screen gone); false if maxSeconds of
-  // game time pass first or the code loads a scene not built yet (from a fresh save: "InGame", the tutorial).
+  // Runs frames until the menus are up (MenuHub started and its fade-in done, the loading screen gone); false if the code
+  // loads another scene first (from a fresh save: "InGame", the tutorial) or maxSeconds of game time pass.
   public static bool RunToMenus(float maxSeconds = 30f)
   {
-    return EngineHost.RunUntil(() => MenusUp() || Scenes.Unbuilt != null, maxSeconds) && Scenes.Unbuilt == null
-      && EngineHost.RunUntil(() => !BlackScreenFader1.IsFading, 5f);
+    EngineHost.RunUntil(() => MenusUp() || (EngineHost.LoadedScene != "" && EngineHost.LoadedScene != "Menus" && !IsSplash()), maxSeconds);
+    return MenusUp() && EngineHost.RunUntil(() => !BlackScreenFader1.IsFading, 5f);
   }
+
+  static bool IsSplash() { return EngineHost.LoadedScene == Scenes.SplashEN || EngineHost.LoadedScene == Scenes.SplashCHS || EngineHost.LoadedScene == "GameSplash"; }
 
   public static bool MenusUp()
   {
@@ -71,6 +73,7 @@ public static class Host
       case "quit": return false;
       default: Out.WriteLine("unknown command: " + line); break;
     }
+    if (EngineHost.QuitRequested) Out.WriteLine("[host] the game quit (Application.Quit)");
     return !EngineHost.QuitRequested;
   }
 
@@ -172,10 +175,10 @@ public static class Host
     PlayerPrefs.Save();
   }
 
-  // Not scaled to nothing, nor inside a closed popup or a menu moved out of sight.
+  // Not scaled to nothing nor faded out, nor inside a closed popup or a menu moved out of sight.
   static bool OnScreen(Component c)
   {
-    if (c.transform.lossyScale.x == 0f) return false;
+    if (c.transform.lossyScale.x == 0f || (c is tk2dTextMesh mesh && mesh.color.a == 0f)) return false;
     PopUp popup = c.GetComponentInParent<PopUp>();
     if (popup != null && !popup.Visible) return false;
     MenuBase menu = c.GetComponentInParent<MenuBase>();

@@ -31,6 +31,7 @@ public static partial class Scenes
     s_Shared.Clear();
     s_InGameStripes.Clear();
     foreach (Type t in s_MenuOnly) s_NeverBlank.Add(t);
+    PreparePerkLookups(InGamePopups.Select(p => p.script).ToArray());
 
     // Cameras: the HUD's, the scene's (with its script), the background's.
     Camera ortho = Root<Camera>("CameraOrtho");
@@ -41,6 +42,7 @@ public static partial class Scenes
     Root<Light>("SceneLight");
     GameObject dust = Root("SpaceDust", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
     Root<WorldOffset>("WorldOffset");
+    Root<MoveObject>("MoveObject");
 
     Game game = Root<Game>("Game");
     Set(game, "cameraOrtho", ortho);
@@ -114,8 +116,8 @@ public static partial class Scenes
     }
 
     PrefabKaiku kaiku = Share(Root<PrefabKaiku>("PrefabKaiku"));
-    Set(kaiku, "queenPrefab", PoolPrefab<KaikuQueen>("KaikuQueen"));
-    Set(kaiku, "goosePrefab", PoolPrefab<KaikuQueen>("KaikuGoose"));
+    Set(kaiku, "queenPrefab", PoolPrefab<KaikuQueen>("KaikuQueen", null, typeof(BoxCollider)));
+    Set(kaiku, "goosePrefab", PoolPrefab<KaikuQueen>("KaikuGoose", null, typeof(BoxCollider)));
 
     // The player's ships, one per hull: the ship's model (nudged) and the multiplier star.
     PrefabShips ships = Share(Root<PrefabShips>("PrefabShips"));
@@ -171,8 +173,9 @@ public static partial class Scenes
 
     PrefabBackgroundObjects backgroundObjects = Share(Root<PrefabBackgroundObjects>("BackgroundObjects"));
     SetAll(backgroundObjects, "asteroidCount", 2, "crystalCount", 2,
-      "asteroidPrefabs", new[] { PoolPrefab<BackgroundObject>("Asteroid", null, typeof(MeshRenderer)) },
-      "crystalPrefabs", new[] { PoolPrefab<BackgroundObject>("Crystal", null, typeof(MeshRenderer)) });
+      "asteroidPrefabs", Enumerable.Range(1, 3).Select(i => BackgroundPrefab("BigAsteroid" + i, EBackgroundObjectType.Asteroid)).ToArray(),
+      // GetObject indexes this list by EBackgroundObject (Datablock1 = 3): the first three places stay empty.
+      "crystalPrefabs", new GameObject[3].Concat(Enumerable.Range(1, 3).Select(i => BackgroundPrefab("Datablock" + i, EBackgroundObjectType.Crystal))).ToArray());
 
     PrefabParticles particles = Share(Root<PrefabParticles>("PrefabParticles"));
     SetAll(particles, "orbCollectPoolCount", 5, "consumableCollectPoolCount", 2,
@@ -282,6 +285,11 @@ public static partial class Scenes
       "pieceType", type, "pieceName", pieceName, "worldBuildMoveTime", 1f, "pieces", new[] { Child(go, "Part", typeof(MeshRenderer)) }));
   }
 
+  static GameObject BackgroundPrefab(string name, EBackgroundObjectType type)
+  {
+    return PoolPrefab<BackgroundObject>(name, go => Set(go.GetComponent<BackgroundObject>(), "m_Type", type), typeof(MeshRenderer));
+  }
+
   static GameObject Structure(string name, EStructureType type)
   {
     return PoolPrefab<StructureScript>(name, go => Set(go.GetComponent<StructureScript>(), "m_PieceType", type), typeof(MeshRenderer));
@@ -317,9 +325,18 @@ public static partial class Scenes
       "orthoCamera", Get(game, "cameraOrtho"));
 
     GameObject hud = Root("Hud");
+    // The player's HUD: the pause button, the booster slots (PlayerManager wires their clicks), the dots of their counts.
+    var player = (PlayerManager)s_Shared[typeof(PlayerManager)];
+    GameObject slots = Child(hud, "Slots");
+    DotLookup dots = Child<DotLookup>(slots, "DotLookup");
+    SetAll(dots, "fullPrefab", Prefab("DotFull", typeof(tk2dSprite)), "emptyPrefab", Prefab("DotEmpty", typeof(tk2dSprite)));
+    SetAll(player, "buttonPause", Button(hud, "ButtonPause", game.gameObject, "OnPauseEnabled"), "dotLookup", dots,
+      "slotsNormal", Numbered("Slot", 6).Select(n => Button(slots, n, player.gameObject, "")).ToArray(),
+      "slotsGrey", Numbered("SlotGrey", 6).Select(n => Child(slots, n, typeof(tk2dSprite))).ToArray(),
+      "slotIconScale", Vector3.one);
     Set(game, "finalOrbsCounter", FinalOrbs(hud, stripes));
-    Set(game, "hudCounterTextPrefab", CounterPrefab("HudCounterText"));
-    Set(game, "stripeCounterTextPrefab", CounterPrefab("StripeCounterText"));
+    Set(game, "hudCounterTextPrefab", TextPrefab("HudCounterText"));
+    Set(game, "stripeCounterTextPrefab", TextPrefab("StripeCounterText"));
     Set(game, "stripeIcons", Enum.GetValues(typeof(EStripeIcon)).Cast<EStripeIcon>()
       .Where(i => i != EStripeIcon.None && i != EStripeIcon.Max).Select(i =>
       {

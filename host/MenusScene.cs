@@ -56,8 +56,9 @@ public static partial class Scenes
     BuildLockedShipPerks();
     BuildShipConsumables();
     ShipBiography bio = Share(Root<ShipBiography>("ShipBiography"));
-    Set(bio, "textNamePrefab", TextPrefab("BiographyName"));
-    Set(bio, "textDescriptionPrefab", TextPrefab("BiographyDescription"));
+    Set(bio, "alphaMax", 1f);
+    Set(bio, "textNamePrefab", Child<tk2dTextMesh>(bio, "BiographyName").gameObject);
+    Set(bio, "textDescriptionPrefab", Child<tk2dTextMesh>(bio, "BiographyDescription").gameObject);
 
     // MenuHub's own objects.
     Set(hub, "cameraOrtho", ortho);

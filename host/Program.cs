@@ -23,7 +23,7 @@ public static class Program
     }
     else
     {
-      Console.WriteLine("[host] stopped in scene \"" + UnityEngine.EngineHost.LoadedScene + "\" after " + UnityEngine.Time.time.ToString("0.0") + " s of game time");
+      Console.WriteLine("[host] the code loaded the scene \"" + UnityEngine.EngineHost.LoadedScene + "\" (" + UnityEngine.Time.time.ToString("0.0") + " s of game time): stopped");
     }
     Host.Quit();
     return 0;

@@ -97,8 +97,7 @@ public static partial class Scenes
 
   public static object Get(object target, string field) { return Field(target.GetType(), field).GetValue(target); }
 
-
-  // Blank children for a serialized array of components: name1..nameN (or the names given).
+  // Blank children for a serialized array of components, one a name.
   static T[] Children<T>(Component parent, params string[] names) where T : Component
   {
     return names.Select(n => Child<T>(parent.gameObject, n)).ToArray();
@@ -134,9 +133,9 @@ public static partial class Scenes
   }
 
   // What Unity's deserialization gives a field the scene left empty, on every script of the object and its children:
-  // "" for a string, an empty array or list, a new curve or [Serializable] class, and a blank object of the type
-  // (a child GameObject, with that component) for a reference to a GameObject, a component or an asset.
-  // Blank scripts get their own fields filled too, `depth` levels down.
+  // "" for a string, a list, a curve or [Serializable] class, and for a reference to a GameObject, a component or an
+  // asset the scene's shared object of that type (s_Shared) or else a blank of it (a child GameObject with the component).
+  // Arrays of plain parts get four blanks, icon lookups one entry per slot; blank scripts are filled `depth` levels down.
   static void Fill(GameObject go, int depth = 3)
   {
     foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))

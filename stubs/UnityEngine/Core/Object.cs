@@ -70,7 +70,10 @@ namespace UnityEngine
         foreach (Component c in go.m_Components)
           if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) found.Add(c);
       }
-      return found.ToArray();
+      // An array of the asked type, as Unity gives, so that `as T[]` works.
+      var result = (Object[])Array.CreateInstance(type, found.Count);
+      found.CopyTo(result);
+      return result;
     }
     public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }
   }
