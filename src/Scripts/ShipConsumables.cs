@@ -164,7 +164,7 @@ public class ShipConsumables : MonoBehaviour
 		{
 			EShipSlot slotType = pair.Key;
 
-			if (slotType != EShipSlot.Unknown && slotType != EShipSlot.Dodge && pair.Value > 0)
+			if (slotType != EShipSlot.Unknown && slotType != EShipSlot.Weapon && slotType != EShipSlot.Dodge && pair.Value > 0)
 			{
 				EConsumableType consumableType = ConsumableData.GetConsumableType(slotType);
 
@@ -365,7 +365,7 @@ public class ShipConsumables : MonoBehaviour
 		{
 			EShipSlot slotType = pair.Key;
 
-			if (slotType != EShipSlot.Unknown && slotType != EShipSlot.Dodge)
+			if (slotType != EShipSlot.Unknown && slotType != EShipSlot.Weapon && slotType != EShipSlot.Dodge)
 			{
 				maxCount = pair.Value;
 
@@ -475,7 +475,7 @@ public class ShipConsumables : MonoBehaviour
 			{
 				EShipSlot slotType = pair.Key;
 
-				if (slotType != EShipSlot.Unknown && slotType != EShipSlot.Dodge && pair.Value > 0)
+				if (slotType != EShipSlot.Unknown && slotType != EShipSlot.Weapon && slotType != EShipSlot.Dodge && pair.Value > 0)
 				{
 					EConsumableType consumableType = ConsumableData.GetConsumableType(slotType);
 
