@@ -27,7 +27,7 @@ public static partial class Scenes
       case "Menus": BuildMenus(); break;
       case "InGame": BuildInGame(false); break;
       case "PromoInGame": BuildInGame(true); break;
-      // "Credits" is built by its own issue: add its builder here.
+      case "Credits": BuildCredits(); break;
       default: Unbuilt = scene; Debug.Log("[host] the scene \"" + scene + "\" isn't built yet"); break;
     }
     Wake();
