@@ -20,6 +20,8 @@ public static partial class Scenes
   public static void Build(string scene)
   {
     Unbuilt = null;
+    // Each scene brings its own skybox (the scenes' scripts set it to null as they end).
+    RenderSettings.skybox = new Material(Shader.Find("Skybox/6 Sided"));
     switch (scene)
     {
       case SplashEN: case SplashCHS: BuildSimpleSplash(); break;

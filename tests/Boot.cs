@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 // The engine is static: one test at a time.
@@ -22,6 +23,24 @@ static class Boot
   {
     Host.Start(folder);
     EngineHost.RunUntil(() => SaveManager.Initialized, 1f);
+  }
+
+  // A save whose tutorial is done (as SaveManager.DisableTutorial writes it), with what prepare adds to it, started again:
+  // the next frames go to the menus. Returns the save folder.
+  public static string Menus(Action prepare = null)
+  {
+    string folder = Fresh();
+    SaveManager.DisableTutorial();
+    prepare?.Invoke();
+    PlayerPrefs.Save();
+    Again(folder);
+    return folder;
+  }
+
+  // The lines of a job script of the host (host/scripts/NAME.txt).
+  public static string[] Script(string name, [CallerFilePath] string here = "")
+  {
+    return File.ReadAllLines(Path.Combine(Path.GetDirectoryName(here), "..", "host", "scripts", name + ".txt"));
   }
 
   // A private method of the game's, called as the game calls it.

@@ -9,10 +9,11 @@ namespace UnityEngine
     public Vector3 size { get; set; } = Vector3.one;
 
     // The world box around this one, turned, scaled and placed by the transform.
-    public override Bounds bounds { get { return Renderer.BoxBounds(transform, center, size); } }
+    public Bounds bounds { get { return Renderer.BoxBounds(transform, center, size); } }
 
-    // The box oriented by the transform's rotation, placed at its position and scaled by its lossyScale.
-    internal override float IntersectRay(Ray ray, out Vector3 normal)
+    // The distance along the ray (origin, unit direction) to the box turned by the transform's rotation, placed at its position
+    // and scaled by its lossyScale, or -1 for a miss.
+    internal float IntersectRay(Ray ray, out Vector3 normal)
     {
       normal = Vector3.zero;
       Quaternion rotation = transform.rotation;

@@ -5,8 +5,6 @@ namespace UnityEngine
 {
   public class Camera : Behaviour
   {
-    private float m_Aspect = -1f;
-
     public bool orthographic { get; set; }
     public float orthographicSize { get; set; } = 5f;
     public float fieldOfView { get; set; } = 60f;
@@ -21,19 +19,16 @@ namespace UnityEngine
     public Rect pixelRect
     {
       get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); }
-      set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
     }
 
-    // Width over height of its pixel rect, unless set.
+    // Width over height of its pixel rect.
     public float aspect
     {
       get
       {
-        if (m_Aspect > 0f) return m_Aspect;
         Rect pixels = pixelRect;
         return pixels.height > 0f ? pixels.width / pixels.height : 1f;
       }
-      set { m_Aspect = value; }
     }
 
     // The first enabled camera on an active object tagged "MainCamera".

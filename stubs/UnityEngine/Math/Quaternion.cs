@@ -10,7 +10,7 @@ namespace UnityEngine
     public float z;
     public float w;
 
-    public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+    private Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
     public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
@@ -58,7 +58,6 @@ namespace UnityEngine
         }
         return new Vector3(Wrap360(ex * Mathf.Rad2Deg), Wrap360(ey * Mathf.Rad2Deg), Wrap360(ez * Mathf.Rad2Deg));
       }
-      set { this = Euler(value); }
     }
 
     private static float Wrap360(float degrees)
@@ -145,7 +144,7 @@ namespace UnityEngine
       return new Quaternion(q.x / mag, q.y / mag, q.z / mag, q.w / mag);
     }
 
-    public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+    private static Quaternion Lerp(Quaternion a, Quaternion b, float t)
     {
       t = Mathf.Clamp01(t);
       float sign = Dot(a, b) < 0f ? -1f : 1f;
@@ -187,16 +186,6 @@ namespace UnityEngine
       Vector3 t = Vector3.Cross(u, v) * 2f;
       return v + t * q.w + Vector3.Cross(u, t);
     }
-
-    public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 0.999999f; }
-    public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-    public override bool Equals(object other)
-    {
-      return other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-    }
-
-    public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
 
     public override string ToString()
     {

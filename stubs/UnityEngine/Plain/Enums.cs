@@ -1,17 +1,17 @@
-// Stand-in for UnityEngine's small enums and constants (the engine can't be had here): Space, WrapMode, TextAnchor, ScaleMode, FFTWindow, ParticleSystemRenderMode, SleepTimeout, with Unity's names.
+// Stand-in for UnityEngine's small enums and constants (the engine can't be had here): Space, WrapMode, TextAnchor, ScaleMode, FFTWindow, ParticleSystemRenderMode, SleepTimeout, the values used, with Unity's numbers.
 namespace UnityEngine
 {
-  public enum Space { World = 0, Self = 1 }
+  public enum Space { Self = 1 }
 
-  public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+  public enum WrapMode { Once = 1, Loop = 2 }
 
-  public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+  public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleCenter = 4 }
 
-  public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+  public enum ScaleMode { ScaleToFit = 2 }
 
-  public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+  public enum FFTWindow { Rectangular = 0 }
 
-  public enum ParticleSystemRenderMode { Billboard = 0, Stretch = 1, HorizontalBillboard = 2, VerticalBillboard = 3, Mesh = 4 }
+  public enum ParticleSystemRenderMode { Billboard = 0, Stretch = 1 }
 
   public static class SleepTimeout
   {

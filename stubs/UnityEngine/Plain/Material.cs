@@ -9,8 +9,8 @@ namespace UnityEngine
     private Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
     private Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
 
-    // For a blank placeholder asset.
-    private Material() { }
+    // For a blank placeholder asset: the plain diffuse shader.
+    private Material() { shader = Shader.Find("Diffuse"); }
 
     public Material(Shader shader)
     {

@@ -38,11 +38,14 @@ namespace UnityEngine
 
     public bool IsAlive() { return isPlaying || (isPaused && !finished); }
 
+    // This one, and with children those under it too.
     private List<ParticleSystem> Systems(bool withChildren)
     {
-      List<ParticleSystem> systems = new List<ParticleSystem>();
-      if (withChildren) systems.AddRange(GetComponentsInChildren<ParticleSystem>());
-      else systems.Add(this);
+      List<ParticleSystem> systems = new List<ParticleSystem> { this };
+      if (withChildren)
+      {
+        foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>(true)) if (child != this) systems.Add(child);
+      }
       return systems;
     }
 
@@ -87,8 +90,6 @@ namespace UnityEngine
         system.m_State = State.Paused;
       }
     }
-
-    public void Clear() { }
 
     // No particles live here: nothing is copied out, nothing is taken in.
     public int GetParticles(Particle[] particles) { return 0; }

@@ -4,6 +4,6 @@ namespace UnityEngine
   public static class RenderSettings
   {
     // A scene's own skybox: a blank material to start with.
-    public static Material skybox { get; set; } = new Material((Shader)null) { name = "Skybox" };
+    public static Material skybox { get; set; } = new Material(Shader.Find("Skybox/6 Sided")) { name = "Skybox" };
   }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
     // The instance id of the renderer whose own copies m_SharedMaterials are (a copy made by Instantiate has another id).
     private int m_InstancesOwner;
 
-    public bool enabled { get; set; } = true;
-
     // The box the mesh would fill in its own space (unit cube by default); bounds places it in the world.
     public Bounds localBounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
 
@@ -39,7 +37,6 @@ namespace UnityEngine
         }
         return (Material[])m_SharedMaterials.Clone();
       }
-      set { sharedMaterials = value; }
     }
 
     public Material material
