@@ -167,12 +167,7 @@ public static class Host
   // The player quitting: OnApplicationQuit on every script (SaveManager saves the lives there), then PlayerPrefs written.
   public static void Quit()
   {
-    foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-    {
-      MethodInfo m = mb.GetType().GetMethod("OnApplicationQuit", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-      if (m != null) m.Invoke(mb, null);
-    }
-    PlayerPrefs.Save();
+    EngineHost.Quit();
   }
 
   // Not scaled to nothing nor faded out, nor inside a closed popup or a menu moved out of sight.
@@ -182,7 +177,7 @@ public static class Host
     PopUp popup = c.GetComponentInParent<PopUp>();
     if (popup != null && !popup.Visible) return false;
     MenuBase menu = c.GetComponentInParent<MenuBase>();
-    return menu == null || Scenes.Get(menu, "m_TransitionState").ToString() != "Hidden";
+    return menu == null || (bool)Scenes.Call(menu, "AlmostMovedIn");
   }
 
   static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

@@ -80,6 +80,10 @@ public static partial class Scenes
   // The scene's roots wake: Awake and OnEnable now, Start at the next frame.
   static void Wake()
   {
+    // Every text of the scenes carries its FontTypeSetter, through which TextVault switches the language.
+    foreach (GameObject go in s_Roots)
+      if (go) foreach (tk2dTextMesh t in go.GetComponentsInChildren<tk2dTextMesh>(true))
+        if (t.GetComponent<FontTypeSetter>() == null) t.gameObject.AddComponent<FontTypeSetter>();
     foreach (GameObject go in s_Roots) if (go) go.SetActive(true);
     s_Roots.Clear();
   }
@@ -98,6 +102,12 @@ public static partial class Scenes
   public static void Set(object target, string field, object value) { Field(target.GetType(), field).SetValue(target, value); }
 
   public static object Get(object target, string field) { return Field(target.GetType(), field).GetValue(target); }
+
+  // A private method of the game's, called as the game calls it.
+  public static object Call(object target, string method, params object[] args)
+  {
+    return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+  }
 
   // Blank children for a serialized array of components, one a name.
   static T[] Children<T>(Component parent, params string[] names) where T : Component

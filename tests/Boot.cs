@@ -42,10 +42,4 @@ static class Boot
   {
     return File.ReadAllLines(Path.Combine(Path.GetDirectoryName(here), "..", "host", "scripts", name + ".txt"));
   }
-
-  // A private method of the game's, called as the game calls it.
-  public static object Call(object target, string method, params object[] args)
-  {
-    return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
-  }
 }

@@ -20,7 +20,7 @@ public class MissionTests
     for (int i = 0; i < 200; i++)
     {
       MissionStruct row = MissionData.Instance.GetRandomMission();
-      var mission = (Mission)Boot.Call(manager, "CreateMission", hard, row);
+      var mission = (Mission)Scenes.Call(manager, "CreateMission", hard, row);
       Assert.InRange(mission.count, row.countMin, row.countMax);
       Assert.InRange(mission.reward, row.rewardMin, row.rewardMax);
     }
