@@ -35,6 +35,9 @@ public static partial class Scenes
       "creditsTextSpeed", 50f, "creditsTitleFadeInTime", 0.5f, "creditsTitleFadeOutTime", 0.5f, "creditsTitleShowTime", 2f,
       "promoColorTimeMin", 2f, "promoColorTimeMax", 4f, "promoMusicTimeMin", 10f, "promoMusicTimeMax", 20f,
       "enableAboutButton", true, "enableGarbageCollection", false, "targetFPS", 30);
+    // The debug and cheat settings given at the start (what a developer set on the Tuner prefab), e.g. cheatOrbs=5000.
+    foreach (var setting in Host.TunerSettings)
+      Set(tuner, setting.Key, Convert.ChangeType(setting.Value, Field(typeof(Tuner), setting.Key).FieldType, System.Globalization.CultureInfo.InvariantCulture));
 
     // The data singletons, each with its file (DATA.md names the fields).
     Data<TextData>("xmlFile", "TextData.xml");

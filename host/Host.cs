@@ -18,6 +18,9 @@ public static class Host
   // The device the player runs on: an Android phone (the back key, touches), as GameSettings reads it at the first start.
   public static RuntimePlatform Platform = RuntimePlatform.Android;
 
+  // Tuner values by field name, set on the Tuner as the boot scene is built: its debug and cheat settings.
+  public static readonly Dictionary<string, string> TunerSettings = new Dictionary<string, string>();
+
   // Starts the program afresh on that save folder: the game's static state as in a new process, the engine emptied,
   // PlayerPrefs read from the folder, the scene builders set, the boot scene built.
   public static void Start(string saveFolder)

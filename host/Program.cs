@@ -1,20 +1,28 @@
 using System;
 using System.IO;
 
-// dotnet run --project host -- [script file]
+// dotnet run --project host -- [script file] [TUNERFIELD=VALUE ...]
 // Starts the game as the Unity player would, on the save folder ./save (or $PROGRAM_SAVE), and runs the script's
 // commands one a line: wait SECONDS, tap X Y, swipe left|right|up|down, drag X1 Y1 X2 Y2 SECONDS, key KEYCODE,
 // send OBJECT METHOD [ITEM], show, quit ('#' comments and blank lines skipped). With no script: runs to the menus and stops.
+// A FIELD=VALUE argument sets that Tuner value (the debug and cheat settings), e.g. cheatOrbs=5000 or cheatInvincible=true.
 public static class Program
 {
   public static int Main(string[] args)
   {
     string save = Environment.GetEnvironmentVariable("PROGRAM_SAVE");
     if (string.IsNullOrEmpty(save)) save = Path.Combine(Directory.GetCurrentDirectory(), "save");
-    Host.Start(save);
-    if (args.Length > 0)
+    string script = null;
+    foreach (string arg in args)
     {
-      Host.Run(File.ReadAllLines(args[0]));
+      int eq = arg.IndexOf('=');
+      if (eq > 0) Host.TunerSettings[arg.Substring(0, eq)] = arg.Substring(eq + 1);
+      else script = arg;
+    }
+    Host.Start(save);
+    if (script != null)
+    {
+      Host.Run(File.ReadAllLines(script));
     }
     else if (Host.RunToMenus())
     {
