@@ -1,7 +1,6 @@
 // Stand-in for the GameAnalytics SDK (the service can't be had here, as on a machine with no network): events are queued in memory and never sent.
 using System.Collections;
 using System.Collections.Generic;
-using System.Text.Json;
 using UnityEngine;
 
 namespace GA
@@ -77,50 +76,11 @@ public static class GA_Submit
 
 public static class GA_MiniJSON
 {
-  // Decodes JSON text as the SDK's decoder did: objects as Hashtable, arrays as ArrayList, numbers as double; null where the text isn't JSON.
+  // Decodes JSON text as the SDK's decoder did, for the reply object its callers read: an object as a Hashtable
+  // (through MiniJSON's decoding); null where the text isn't a JSON object.
   public static object JsonDecode(string json)
   {
-    try
-    {
-      using (JsonDocument document = JsonDocument.Parse(json))
-      {
-        return Convert(document.RootElement);
-      }
-    }
-    catch (JsonException)
-    {
-      return null;
-    }
-  }
-
-  private static object Convert(JsonElement element)
-  {
-    switch (element.ValueKind)
-    {
-      case JsonValueKind.Object:
-        Hashtable table = new Hashtable();
-        foreach (JsonProperty property in element.EnumerateObject())
-        {
-          table[property.Name] = Convert(property.Value);
-        }
-        return table;
-      case JsonValueKind.Array:
-        ArrayList list = new ArrayList();
-        foreach (JsonElement item in element.EnumerateArray())
-        {
-          list.Add(Convert(item));
-        }
-        return list;
-      case JsonValueKind.String:
-        return element.GetString();
-      case JsonValueKind.Number:
-        return element.GetDouble();
-      case JsonValueKind.True:
-        return true;
-      case JsonValueKind.False:
-        return false;
-      default:
-        return null;
-    }
+    IDictionary table = MiniJSON.Json.Deserialize(json) as IDictionary;
+    return table == null ? null : new Hashtable(table);
   }
 }
