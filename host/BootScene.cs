@@ -83,11 +83,24 @@ public static partial class Scenes
     Root<SocialNetworking>("SocialNetworking");
     Root<OctopusClient>("OctopusClient");
 
-    // The boot scene's own camera (the faders place themselves by it) and the splash selection.
+    // The boot scene's own camera (the faders place themselves by it) and what moves on: the splash selection, or in the
+    // promo and timed-launch builds their launcher.
     Root<Camera>("CameraOrtho");
-    SplashSelection splash = Root("SplashSelection", typeof(DisplayMetricsAndroid), typeof(SplashSelection)).GetComponent<SplashSelection>();
-    Set(splash, "splash_EN", SplashEN);
-    Set(splash, "splash_CHS", SplashCHS);
+    if (Host.Launch == "promo")
+    {
+      Root<PromoLauncher>("PromoLauncher");
+    }
+    else if (Host.Launch == "timed")
+    {
+      TimedLaunchInGame timed = Root<TimedLaunchInGame>("TimedLaunchInGame");
+      SetAll(timed, "waitTime", 2f, "showIntro", true, "sceneLoader", Child<SceneLoader>(timed, "SceneLoader"));
+    }
+    else
+    {
+      SplashSelection splash = Root("SplashSelection", typeof(DisplayMetricsAndroid), typeof(SplashSelection)).GetComponent<SplashSelection>();
+      Set(splash, "splash_EN", SplashEN);
+      Set(splash, "splash_CHS", SplashCHS);
+    }
 
     foreach (GameObject root in s_Roots) Fill(root);
     Wake();

@@ -1,11 +1,12 @@
 using System;
 using System.IO;
 
-// dotnet run --project host -- [script file] [TUNERFIELD=VALUE ...]
+// dotnet run --project host -- [script file] [TUNERFIELD=VALUE ...] [launch=promo|timed]
 // Starts the game as the Unity player would, on the save folder ./save (or $PROGRAM_SAVE), and runs the script's
 // commands one a line: wait SECONDS, tap X Y, swipe left|right|up|down, drag X1 Y1 X2 Y2 SECONDS, key KEYCODE,
 // send OBJECT METHOD [ITEM], show, quit ('#' comments and blank lines skipped). With no script: runs to the menus and stops.
-// A FIELD=VALUE argument sets that Tuner value (the debug and cheat settings), e.g. cheatOrbs=5000 or cheatInvincible=true.
+// A FIELD=VALUE argument sets that Tuner value (the debug and cheat settings), e.g. cheatOrbs=5000 or cheatInvincible=true;
+// launch=promo starts the promo build (PromoLauncher), launch=timed the timed launch into a run (TimedLaunchInGame).
 public static class Program
 {
   public static int Main(string[] args)
@@ -16,7 +17,8 @@ public static class Program
     foreach (string arg in args)
     {
       int eq = arg.IndexOf('=');
-      if (eq > 0) Host.TunerSettings[arg.Substring(0, eq)] = arg.Substring(eq + 1);
+      if (arg.StartsWith("launch=")) Host.Launch = arg.Substring(7);
+      else if (eq > 0) Host.TunerSettings[arg.Substring(0, eq)] = arg.Substring(eq + 1);
       else script = arg;
     }
     Host.Start(save);
