@@ -30,7 +30,7 @@ public static partial class Scenes
       "tunnelSpeedMultiplier", 1f, "enemyExplosionMoveMultiplier", 1f, "introSpeedMultiplier", 1f,
       "tutorialSpeedMultiplier", 0.5f, "tutorialOrbMarginZ", 10f, "tutorialEndWaitTime", 2f, "levelStartPause", 1f,
       "levelWarpSelectTime", 5f, "resurrectSelectTime", 5f, "allowedResurrectCount", 1, "minOrbsToResurrect", 10,
-      "missionsPerSession", 3, "missionWaitTimeMin", 5f, "missionWaitTimeMax", 10f, "missionDodgeMargin", 2f,
+      "missionsPerSession", 9, "missionWaitTimeMin", 5f, "missionWaitTimeMax", 10f, "missionDodgeMargin", 2f,
       "riskyDodgeMargin", 1f, "creditsTunnelSpeed", 1f, "creditsColorTimeMin", 2f, "creditsColorTimeMax", 4f,
       "creditsTextSpeed", 50f, "creditsTitleFadeInTime", 0.5f, "creditsTitleFadeOutTime", 0.5f, "creditsTitleShowTime", 2f,
       "promoColorTimeMin", 2f, "promoColorTimeMax", 4f, "promoMusicTimeMin", 10f, "promoMusicTimeMax", 20f,

@@ -17,7 +17,7 @@ public static partial class Scenes
     (EPopupType.NoLives, typeof(NoLivesPopUp)), (EPopupType.Feedback, typeof(FeedbackPopUp)),
     (EPopupType.Info, typeof(InfoPopUp)), (EPopupType.Shop, typeof(ShopPopUp)), (EPopupType.Shop, typeof(ShopPopUp)),
     (EPopupType.BuyPremium, typeof(BuyPremiumPopUp)), (EPopupType.FullLives, typeof(FullLivesPopUp)),
-    (EPopupType.BuyConfirmation, typeof(BuyConfirmationPopUp)),
+    (EPopupType.BuyConfirmation, typeof(BuyConfirmationPopUp)), (EPopupType.BuyConsumable, typeof(BuyConsumablePopUp)),
   };
 
   // The menus' own scripts are not in this scene: references to them stay empty.
@@ -27,30 +27,31 @@ public static partial class Scenes
 
   static void BuildInGame(bool promo)
   {
-    Debug.Log("DBG building InGame at " + Time.time);
     s_Shared.Clear();
     s_InGameStripes.Clear();
     foreach (Type t in s_MenuOnly) s_NeverBlank.Add(t);
     PreparePerkLookups(InGamePopups.Select(p => p.script).ToArray());
 
     // Cameras: the HUD's, the scene's (with its script), the background's.
+    // The HUD's camera counts in pixels (as tk2d's does): the screen's centre at 0, its top at half its height.
     Camera ortho = Root<Camera>("CameraOrtho");
     ortho.orthographic = true;
+    ortho.orthographicSize = Screen.height / 2f;
     GameObject sceneCamera = Root("CameraScene", typeof(Camera), typeof(SceneCameraScript));
     Share(sceneCamera.GetComponent<SceneCameraScript>());
     Camera background = Root<Camera>("CameraBackground");
     Root<Light>("SceneLight");
-    GameObject dust = Root("SpaceDust", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
-    Root<WorldOffset>("WorldOffset");
+    Root("SpaceDust", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
     Root<MoveObject>("MoveObject");
+    Root<CameraToCameraPan>("CameraToCameraPan");
 
     Game game = Root<Game>("Game");
     Set(game, "cameraOrtho", ortho);
     Set(game, "cameraScene", sceneCamera.GetComponent<Camera>());
     Set(game, "cameraBackground", background);
     Set(game, "sceneLoader", Child<SceneLoader>(game, "SceneLoader"));
-    Set(game, "levelEndSpeedCurve", Curve());
-    Set(game, "levelWarpSpeedCurve", Curve());
+    Set(game, "levelEndSpeedCurve", Keys(0f, 0f, 1f, 0f));
+    Set(game, "levelWarpSpeedCurve", Keys(0f, 0f, 1f, 0f));
     Set(game, "normalDustSize", 1f);
     Set(game, "warpDustSize", 2f);
     Set(game, "warpDustSpeedMultiplier", 2f);
@@ -69,21 +70,36 @@ public static partial class Scenes
       typeof(BoosterActivation), typeof(CameraShake), typeof(LineNova) })
       s_Shared[manager] = Root(manager.Name, manager).GetComponent(manager);
     PopupManager popups = Share(Root<PopupManager>("PopUpManager"));
+    Root<WorldOffset>("WorldOffset"); // after the tunnel, whose pieces it counts
+
+    // Time-scale and pitch curves of the speed shifts (over the Tuner's times): a dip in the game's speed and back.
+    SetAll(s_Shared[typeof(SpeedManager)],
+      "playerExplosionCurve", Keys(0f, 1f, 0.3f, 0.3f, 1f, 1f), "boosterActivationCurve", Keys(0f, 1f, 0.5f, 0.3f, 1f, 1f),
+      "riskyDodgeCurve", Keys(0f, 1f, 0.25f, 0.5f, 0.5f, 1f), "bigScoreKillCurve", Keys(0f, 1f, 0.25f, 0.5f, 0.5f, 1f),
+      "shieldLevelMusicUpCurve", Keys(0f, 1f, 1f, 1.2f), "shieldLevelMusicDownCurve", Keys(0f, 1.2f, 1f, 1f),
+      "tutorialSlowDownCurve", Keys(0f, 1f, 0.5f, 0.3f), "tutorialSpeedUpCurve", Keys(0f, 0.3f, 0.2f, 1f));
+
+    Set(s_Shared[typeof(IngameTouchScript)], "layerPillarWeakpoint", (LayerMask)(1 << LayerUtils.LAYER_ID_PILLAR_WEAKPOINT));
+
+    // The warnings and effects the managers copy.
+    SetAll(s_Shared[typeof(LaneWarningManager)], "warningCount", 3, "laneWarningPrefab", Prefab("LaneWarning", typeof(WarningFader), typeof(tk2dSprite)),
+      "backTrainWarningIconPrefab", Prefab("BackTrainWarningIcon", typeof(tk2dSprite)),
+      "backTrainWarningScriptPrefab", PoolPrefab<BackTrainWarning>("BackTrainWarning", go => Set(go.GetComponent<BackTrainWarning>(), "waves", new[] { 1, 2, 3 })));
+    SetAll(s_Shared[typeof(SideWarningManager)], "warningCount", 3, "fadeOutTime", 0.5f, "screenMargin", 20f,
+      "sideWarningPrefab", Prefab("SideWarning", typeof(WarningFader), typeof(tk2dSprite)));
+    SetAll(s_Shared[typeof(BombManager)], "prefabBombGlow", Effect("BombGlow"), "prefabBombBlast", Effect("BombBlast"));
 
     BuildInGamePools();
     BuildInGameHud(game);
+    BuildShipConsumables(); // the boosters the game over popup offers
     BuildInGamePopups(popups, game);
 
-    // Game's references to the managers and pools, and the stripes it waits for.
-    foreach (Component c in s_Shared.Values)
-      foreach (var f in typeof(Game).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
-        if (f.FieldType == c.GetType()) f.SetValue(game, c);
+    // The stripes Game waits for before the run starts (Fill hands it the managers and pools above).
     Set(game, "allStripes", s_InGameStripes.ToArray());
 
     foreach (GameObject root in s_Roots) { LinearCurves(root); Fill(root); }
     foreach (Type t in s_MenuOnly) s_NeverBlank.Remove(t);
     s_Shared.Clear();
-    foreach (var c in s_Roots.SelectMany(r => r.GetComponentsInChildren<MonoBehaviour>(true))) if (c is PlayerShips || c is ShipPerks || c is MenuHub || c is CharacterManager) { string p = c.name; for (Transform t = c.transform.parent; t != null; t = t.parent) p = t.name + "/" + p; Debug.Log("DBG " + c.GetType().Name + " at " + p); }
   }
 
   // ---- prefab pools ----
@@ -107,7 +123,7 @@ public static partial class Scenes
     foreach (string side in new[] { "Center", "Left", "Right" })
     {
       Set(pillars, "pillar" + side + "Prefab", Obstacle<Pillar>("Pillar" + side, 1, go => SetAll(go.GetComponent<Pillar>(),
-        "weakpointPart", Part(go, "Weakpoint"), "extraPart", Part(go, "Extra"),
+        "weakpointPart", Weakpoint(go), "extraPart", Part(go, "Extra"),
         "topAndLeftPart", Part(go, "TopAndLeft", typeof(PillarPiece)).GetComponent<PillarPiece>(),
         "bottomAndRightPart", Part(go, "BottomAndRight", typeof(PillarPiece)).GetComponent<PillarPiece>())));
       Set(pillars, "roadblock" + side + "Prefab", Obstacle<Roadblock>("Roadblock" + side, 1, go => SetAll(go.GetComponent<Roadblock>(),
@@ -116,8 +132,8 @@ public static partial class Scenes
     }
 
     PrefabKaiku kaiku = Share(Root<PrefabKaiku>("PrefabKaiku"));
-    Set(kaiku, "queenPrefab", PoolPrefab<KaikuQueen>("KaikuQueen", null, typeof(BoxCollider)));
-    Set(kaiku, "goosePrefab", PoolPrefab<KaikuQueen>("KaikuGoose", null, typeof(BoxCollider)));
+    Set(kaiku, "queenPrefab", PoolPrefab<KaikuQueen>("KaikuQueen", null, typeof(BoxCollider), typeof(Animation)));
+    Set(kaiku, "goosePrefab", PoolPrefab<KaikuQueen>("KaikuGoose", null, typeof(BoxCollider), typeof(Animation)));
 
     // The player's ships, one per hull: the ship's model (nudged) and the multiplier star.
     PrefabShips ships = Share(Root<PrefabShips>("PrefabShips"));
@@ -210,11 +226,12 @@ public static partial class Scenes
     return go;
   }
 
-  // A particle effect prefab (with particle children of those names).
+  // A one-shot particle effect prefab (with particle children of those names): it plays for a second.
   static GameObject Effect(string name, params string[] children)
   {
     GameObject go = Prefab(name, typeof(ParticleSystem));
     foreach (string child in children) Child(go, child, typeof(ParticleSystem));
+    foreach (ParticleSystem p in go.GetComponentsInChildren<ParticleSystem>(true)) { p.loop = false; p.duration = 1f; }
     return go;
   }
 
@@ -246,6 +263,14 @@ public static partial class Scenes
     return part;
   }
 
+  // A gate's weak point: on its own layer, which a swipe's rays look for (IngameTouchScript.layerPillarWeakpoint).
+  static GameObject Weakpoint(GameObject pillar)
+  {
+    GameObject part = Part(pillar, "Weakpoint");
+    part.layer = LayerUtils.LAYER_ID_PILLAR_WEAKPOINT;
+    return part;
+  }
+
   static GameObject[] Levels<T>(string name, int count, Action<GameObject> wire = null) where T : ObstacleScript
   {
     return Enumerable.Range(1, count).Select(level => Obstacle<T>(name + level, level, wire)).ToArray();
@@ -253,14 +278,15 @@ public static partial class Scenes
 
   static GameObject[] Trains(string name, ETrainPart part)
   {
-    return Levels<Train>(name, 6, go => Set(go.GetComponent<Train>(), "trainPart", part));
+    return Levels<Train>(name, 6, go => SetAll(go.GetComponent<Train>(), "trainPart", part, "engineToCargoMargin", 12f,
+      "cargoToCargoMargin", 10f, "lineItemMargin", 10f, "descendTime", 1f, "descendStartTimeReverse", 1f, "posMarginY", 0f));
   }
 
   static GameObject Orb(string name, EOrbColor color)
   {
     return Obstacle<Orb>(name, 1, go =>
     {
-      Set(go.GetComponent<Orb>(), "orbColor", color);
+      SetAll(go.GetComponent<Orb>(), "orbColor", color, "lineItemMargin", 10f);
       Child(go, "NormalShine", typeof(ParticleSystem));
       Child(go, "MultiplierShine", typeof(ParticleSystem));
     });
@@ -274,7 +300,7 @@ public static partial class Scenes
       GameObject model = Child(go, "WeaponObject", typeof(NudgeObject));
       if (typeof(T) == typeof(WeaponBeam)) model.AddComponent<LaserBeam>();
       SetAll(go.GetComponent<T>(), "chargeEffectPrefab", Effect(name + "Charge"), "flarePrefab", Effect(name + "Flare"),
-        "bulletPrefab", PoolPrefab<PlayerBullet>(name + "Bullet", null, typeof(BoxCollider)));
+        "bulletPrefab", PoolPrefab<PlayerBullet>(name + "Bullet", null, typeof(BoxCollider), typeof(Rigidbody)));
     }, typeof(BoxCollider));
   }
 
@@ -309,31 +335,56 @@ public static partial class Scenes
 
     var mission = (MissionManager)s_Shared[typeof(MissionManager)];
     SetAll(mission,
-      "stripeMissionIncoming", InGameStripe(stripes, "StripeMissionIncoming", "TID_COLLECT_MISSION", ETextStripePosition.MissionStripe1),
-      "stripeMissionCompleted", InGameStripe(stripes, "StripeMissionCompleted", "TID_COLLECT_MISSION", ETextStripePosition.MissionStripe2),
-      "stripeMissionFailed", InGameStripe(stripes, "StripeMissionFailed", "TID_COLLECT_MISSION", ETextStripePosition.MissionStripe3));
+      "stripeMissionIncoming", InGameStripe(stripes, "StripeMissionIncoming", "New mission", ETextStripePosition.MissionStripe1),
+      "stripeMissionCompleted", InGameStripe(stripes, "StripeMissionCompleted", "Mission completed!", ETextStripePosition.MissionStripe2),
+      "stripeMissionFailed", InGameStripe(stripes, "StripeMissionFailed", "Mission failed", ETextStripePosition.MissionStripe3));
 
     var tutorial = (Tutorial)s_Shared[typeof(Tutorial)];
     SetAll(tutorial,
       "stripeTitle", InGameStripe(stripes, "StripeTutorialTitle", "TID_TUTORIAL", ETextStripePosition.Top),
-      "stripeEnding", InGameStripe(stripes, "StripeTutorialEnding", "TID_TUTORIAL", ETextStripePosition.Center),
-      "stripeOrbs", InGameStripe(stripes, "StripeTutorialOrbs", "TID_ORBS", ETextStripePosition.Center),
-      "stripeCar", InGameStripe(stripes, "StripeTutorialCar", "TID_COLLECT", ETextStripePosition.Center),
-      "stripeTrain", InGameStripe(stripes, "StripeTutorialTrain", "TID_COLLECT", ETextStripePosition.Center),
-      "stripeGate", InGameStripe(stripes, "StripeTutorialGate", "TID_COLLECT", ETextStripePosition.Center),
+      "stripeEnding", InGameStripe(stripes, "StripeTutorialEnding", "Tutorial completed!", ETextStripePosition.Center),
+      "stripeOrbs", InGameStripe(stripes, "StripeTutorialOrbs", "Swipe to the orbs", ETextStripePosition.Center),
+      "stripeCar", InGameStripe(stripes, "StripeTutorialCar", "Tap the car to shoot", ETextStripePosition.Center),
+      "stripeTrain", InGameStripe(stripes, "StripeTutorialTrain", "Swipe away from the train", ETextStripePosition.Center),
+      "stripeGate", InGameStripe(stripes, "StripeTutorialGate", "Swipe across the gate", ETextStripePosition.Center),
       "stripeCheering", Enumerable.Range(1, 4).Select(i => InGameStripe(stripes, "StripeCheer" + i, "TID_CHEER_" + i, ETextStripePosition.Center)).ToArray(),
       "orthoCamera", Get(game, "cameraOrtho"));
 
     GameObject hud = Root("Hud");
+    // The orbs and boosters that fly to their counters.
+    HudOrbAdder orbAdder = Child<HudOrbAdder>(hud, "HudOrbAdder");
+    SetAll(orbAdder, "poolCount", 5, "spritePrefab", Prefab("OrbAdderSprite", typeof(tk2dSprite), typeof(SpriteTransition)));
+    HudConsumableAdder consumableAdder = Child<HudConsumableAdder>(hud, "HudConsumableAdder");
+    SetAll(consumableAdder, "poolCount", 2, "spritePrefabs", Enumerable.Range(0, 6)
+      .Select(i => Prefab("ConsumableAdder" + (EConsumableType)i, typeof(tk2dSprite), typeof(SpriteTransition))).ToArray());
+    SetAll(game, "hudOrbAdder", orbAdder, "hudConsumableAdder", consumableAdder);
+    // The countdown after a pause: 3, 2, 1, go, each scaling in.
+    UnPauseMechanic unPause = Child<UnPauseMechanic>(hud, "UnPauseMechanic");
+    GameObject[] countdown = Numbered("TextCountDown", 4).Select(n => Child(unPause.gameObject, n, typeof(tk2dTextMesh), typeof(SpriteScale))).ToArray();
+    SetAll(unPause, "textCountDown", countdown.Select(c => c.GetComponent<tk2dTextMesh>()).ToArray(),
+      "textScalers", countdown.Select(c => c.GetComponent<SpriteScale>()).ToArray());
+    Set(game, "unPauseMechanic", unPause);
+    Fireworks fireworks = Child<Fireworks>(hud, "Fireworks");
+    SetAll(fireworks, "poolCount", 3, "prefabs", new[] { Effect("Firework1"), Effect("Firework2") }, "targetCamera", Get(game, "cameraScene"));
+    Set(game, "fireworks", fireworks);
     // The player's HUD: the pause button, the booster slots (PlayerManager wires their clicks), the dots of their counts.
     var player = (PlayerManager)s_Shared[typeof(PlayerManager)];
     GameObject slots = Child(hud, "Slots");
     DotLookup dots = Child<DotLookup>(slots, "DotLookup");
     SetAll(dots, "fullPrefab", Prefab("DotFull", typeof(tk2dSprite)), "emptyPrefab", Prefab("DotEmpty", typeof(tk2dSprite)));
-    SetAll(player, "buttonPause", Button(hud, "ButtonPause", game.gameObject, "OnPauseEnabled"), "dotLookup", dots,
-      "slotsNormal", Numbered("Slot", 6).Select(n => Button(slots, n, player.gameObject, "")).ToArray(),
+    // The pause button at the top right, the booster slots in a row at the bottom (taps there don't shoot).
+    GameObject pause = Button(hud, "ButtonPause", game.gameObject, "OnPauseEnabled");
+    pause.transform.localPosition = new Vector3(Screen.width / 2f - 40f, Screen.height / 2f - 40f, 0f);
+    slots.transform.localPosition = new Vector3(0f, -Screen.height / 2f + 50f, 0f);
+    GameObject[] slotButtons = Numbered("Slot", 6).Select(n => Button(slots, n, player.gameObject, "")).ToArray();
+    for (int i = 0; i < 6; i++) slotButtons[i].transform.localPosition = new Vector3((i - 2.5f) * 100f, 0f, 0f);
+    SetAll(player, "buttonPause", pause, "dotLookup", dots, "slotsNormal", slotButtons,
       "slotsGrey", Numbered("SlotGrey", 6).Select(n => Child(slots, n, typeof(tk2dSprite))).ToArray(),
-      "slotIconScale", Vector3.one);
+      "slotIconScale", Vector3.one,
+      // The shields and the magnet around the ships, with the particle timers that pulse them.
+      "shieldPlayer", Child(hud, "ShieldPlayer", typeof(ParticleSystem), typeof(ParticleTimer)),
+      "shieldTopDrone", Child(hud, "ShieldTopDrone", typeof(ParticleSystem), typeof(ParticleTimer)),
+      "magnetPlayer", Child(hud, "MagnetPlayer", typeof(ParticleSystem)));
     Set(game, "finalOrbsCounter", FinalOrbs(hud, stripes));
     Set(game, "hudCounterTextPrefab", TextPrefab("HudCounterText"));
     Set(game, "stripeCounterTextPrefab", TextPrefab("StripeCounterText"));
@@ -346,10 +397,11 @@ public static partial class Scenes
       }).ToArray());
   }
 
+  // A text stripe: its text a TID of TextData, or (the scene's own texts, which TextData doesn't hold) the text itself.
   static TextStripe Stripe(GameObject parent, string name, string tid, ETextStripePosition position, bool counter)
   {
     TextStripe stripe = Child<TextStripe>(parent, name);
-    SetAll(stripe, "textTid", tid, "isTid", true, "stripeColor", ETextStripeColor.Blue, "stripeSize", ETextStripeSize.Normal,
+    SetAll(stripe, "textTid", tid, "isTid", tid.StartsWith("TID_"), "stripeColor", ETextStripeColor.Blue, "stripeSize", ETextStripeSize.Normal,
       "stripePosition", position, "scaleTime", 0.2f, "stayDuration", 2f, "isCounter", counter);
     if (counter) Set(stripe, "counterPrefab", CounterPrefab(name + "Counter"));
     return stripe;
@@ -396,18 +448,47 @@ public static partial class Scenes
         SetAll(popup, "panelPrefab", Panel<PremiumItemPanel>("PremiumItemPanel"), "itemGlowOrbPrefab", Effect("ItemGlowOrb"),
           "itemGlowCubePrefab", Effect("ItemGlowCube"), "itemGlowLifePrefab", Effect("ItemGlowLife"));
       if (popup is ResurrectPopUp || popup is GameOverPopUp) Set(popup, "counterColor", "FFFFFF");
+      // The offers: a button for each (its name tells the handler which one), with its price and currency icons.
+      if (popup is ResurrectPopUp) OfferButtons(popup, "ButtonResurrect", "Resurrect", 2);
+      if (popup is LevelWarpPopUp)
+        Set(popup, "textLevel", OfferButtons(popup, "ButtonWarp", "Warp", 3).Select(b => Child<tk2dTextMesh>(b, "TextLevel")).ToArray());
       popups.Add(popup);
     }
     Set(manager, "popups", popups.ToArray());
   }
 
-  // Curves the scene left empty rise from 0 to 1 over a second (approach, rise and speed curves move things through them).
+  static GameObject[] OfferButtons(PopUp popup, string name, string method, int count)
+  {
+    GameObject[] buttons = Numbered(name, count).Select(n => Button(popup.gameObject, n, popup.gameObject, method)).ToArray();
+    SetAll(popup, "buttons", buttons, "textPrice", buttons.Select(b => Child<tk2dTextMesh>(b, "TextPrice")).ToArray(),
+      "iconOrb", buttons.Select(b => Child(b, "IconOrb", typeof(tk2dSprite))).ToArray(),
+      "iconCube", buttons.Select(b => Child(b, "IconCube", typeof(tk2dSprite))).ToArray());
+    return buttons;
+  }
+
+  // A curve through (time, value) pairs.
+  static AnimationCurve Keys(params float[] pairs)
+  {
+    return new AnimationCurve(Enumerable.Range(0, pairs.Length / 2).Select(i => new Keyframe(pairs[2 * i], pairs[2 * i + 1])).ToArray());
+  }
+
+  // Curves the scene left empty, by what their name says they move: an approach runs the depth (z) from far ahead to
+  // behind the player in six seconds; a side curve holds that side's lane; a speed curve holds 1; the others hold 0.
   static void LinearCurves(GameObject go)
   {
     foreach (MonoBehaviour mb in go.GetComponentsInChildren<MonoBehaviour>(true))
       for (Type t = mb.GetType(); t != null && t.Assembly == s_Game; t = t.BaseType)
         foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
           if (f.FieldType == typeof(AnimationCurve) && IsSerialized(f) && (f.GetValue(mb) == null || ((AnimationCurve)f.GetValue(mb)).length == 0))
-            f.SetValue(mb, Curve());
+            f.SetValue(mb, DefaultCurve(f.Name.ToLowerInvariant()));
+  }
+
+  static AnimationCurve DefaultCurve(string name)
+  {
+    if (name.Contains("approach") || name == "curvez") return AnimationCurve.Linear(0f, 500f, 6f, -100f);
+    if (name.Contains("left")) return Keys(0f, -9.95f, 1f, -9.95f);
+    if (name.Contains("right")) return Keys(0f, 9.95f, 1f, 9.95f);
+    if (name.Contains("speed")) return Keys(0f, 1f, 1f, 1f);
+    return Keys(0f, 0f, 1f, 0f);
   }
 }

@@ -81,6 +81,7 @@ namespace UnityEngine
       while (Time.NextFixedStep())
       {
         Lifecycle.RunUpdate("FixedUpdate");
+        Rigidbody.Simulate(Time.fixedDeltaTime);
         Scheduler.ResumeFixed();
       }
       Lifecycle.RunStarts();

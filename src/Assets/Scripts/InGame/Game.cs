@@ -910,6 +910,8 @@ public class Game : MonoBehaviour
       while (popUpManager.IsOpening(EPopupType.LevelUp))
         yield return new WaitForFixedUpdate();
     }
+    SaveManager.SavePlayerStats();
+    UnityEngine.PlayerPrefs.Save();
     // game over pop up
     yield return StartCoroutine(popUpManager.GameOver.SetStats(score, distance, xpGain, orbs, cubes));
     yield return new WaitForFixedUpdate();
