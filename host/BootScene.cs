@@ -84,13 +84,9 @@ public static partial class Scenes
     Root<OctopusClient>("OctopusClient");
 
     // The boot scene's own camera (the faders place themselves by it) and what moves on: the splash selection, or in the
-    // promo and timed-launch builds their launcher.
+    // timed-launch build its launcher.
     Root<Camera>("CameraOrtho");
-    if (Host.Launch == "promo")
-    {
-      Root<PromoLauncher>("PromoLauncher");
-    }
-    else if (Host.Launch == "timed")
+    if (Host.Launch == "timed")
     {
       TimedLaunchInGame timed = Root<TimedLaunchInGame>("TimedLaunchInGame");
       SetAll(timed, "waitTime", 2f, "showIntro", true, "sceneLoader", Child<SceneLoader>(timed, "SceneLoader"));

@@ -18,8 +18,8 @@ public static class Host
   // The device the player runs on: an Android phone (the back key, touches), as GameSettings reads it at the first start.
   public static RuntimePlatform Platform = RuntimePlatform.Android;
 
-  // Which build starts: "" the game (the splash selection), "promo" the promo build (PromoLauncher), "timed" the timed
-  // launch into a run (TimedLaunchInGame).
+  // Which build starts: "" the game (the splash selection), "promo" the promo build (its menus hold PromoLauncher),
+  // "timed" the timed launch into a run (the boot scene holds TimedLaunchInGame).
   public static string Launch = "";
 
   // Tuner values by field name, set on the Tuner as the boot scene is built: its debug and cheat settings.

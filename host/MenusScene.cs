@@ -34,6 +34,8 @@ public static partial class Scenes
     ortho.transform.position = new Vector3(0f, 0f, -500f);
     Root<Camera>("CameraScene");
     Root<Light>("SceneLight");
+    // The promo build's menus hold its launcher, which goes on to "PromoInGame" once the first loading is done.
+    if (Host.Launch == "promo") Root<PromoLauncher>("PromoLauncher");
 
     MenuHub hub = Share(Root<MenuHub>("MenuHub"));
     Share(Root<PopupManager>("PopUpManager"));
