@@ -38,10 +38,8 @@ public static partial class Scenes
     TunnelSegments segments = Share(Root<TunnelSegments>("TunnelSegments"));
     InGameBackground sceneBackground = Share(Root<InGameBackground>("InGameBackground"));
     StructureManager structures = Share(Root<StructureManager>("StructureManager"));
-    // The InGame pools (the tunnel's distances set on TunnelSegments); the enemies' pools stay unused here.
-    Share(Prefab("ParticleManager", typeof(ParticleManager)).GetComponent<ParticleManager>());
-    BuildInGamePools();
-    s_Shared.Remove(typeof(ParticleManager));
+    // The pools they share with InGame (the tunnel's distances set on TunnelSegments).
+    BuildTunnelPools();
     Set(segments, "credits", true);
     Set(structures, "credits", true);
     Set(sceneBackground, "m_BackgroundCamera", background);

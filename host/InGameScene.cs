@@ -170,6 +170,27 @@ public static partial class Scenes
     SetAll(pickups, "crateTypes", crateTypes, "cratePrefabs",
       crateTypes.Select(t => Obstacle<Crate>("Crate" + t, 1, go => Set(go.GetComponent<Crate>(), "crateType", t))).ToArray());
 
+    BuildTunnelPools();
+
+    PrefabParticles particles = Share(Root<PrefabParticles>("PrefabParticles"));
+    SetAll(particles, "orbCollectPoolCount", 5, "consumableCollectPoolCount", 2,
+      "orbCollectPrefab", Effect("EffectCollectOrb"), "consumableCollectPrefab", Effect("EffectCollectPickup", "particle1"));
+
+    PrefabTouchEffects touch = Share(Root<PrefabTouchEffects>("PrefabTouchEffects"));
+    SetAll(touch, "swipeEffectCount", 2, "trailEffectCount", 2,
+      "swipeEffectPrefab", Effect("EffectTouchSwipe"), "trailEffectPrefab", Effect("EffectTouchTrail"));
+
+    // The particle effects ParticleManager copies.
+    ParticleManager effects = (ParticleManager)s_Shared[typeof(ParticleManager)];
+    SetAll(effects, "trailPrefab", Prefab("EnemyTrail", typeof(TrailRenderer)), "warpStopPrefab", Effect("WarpStop"));
+    foreach (string weapon in new[] { "beam", "plasma" })
+      foreach (string color in new[] { "Yellow", "Green", "Blue", "Red" })
+        Set(effects, weapon + color + "Explosion", Effect(weapon + color + "Explosion", "Particles"));
+  }
+
+  // The tunnel pieces, structures and background objects (InGame and Credits), and how far apart TunnelSegments places them.
+  static void BuildTunnelPools()
+  {
     PrefabTunnelPieces tunnel = Share(Root<PrefabTunnelPieces>("TunnelPieces"));
     SetAll(tunnel, "floorPoolCount", 4, "wallPoolCount", 4, "asteroidWallCount", 2,
       "floorPrefab", new[] { Piece("TunnelFloor", ETunnelPieceType.Floor, ETunnelPieceName.FloorTrain1) },
@@ -192,21 +213,6 @@ public static partial class Scenes
       "asteroidPrefabs", Enumerable.Range(1, 3).Select(i => BackgroundPrefab("BigAsteroid" + i, EBackgroundObjectType.Asteroid)).ToArray(),
       // GetObject indexes this list by EBackgroundObject (Datablock1 = 3): the first three places stay empty.
       "crystalPrefabs", new GameObject[3].Concat(Enumerable.Range(1, 3).Select(i => BackgroundPrefab("Datablock" + i, EBackgroundObjectType.Crystal))).ToArray());
-
-    PrefabParticles particles = Share(Root<PrefabParticles>("PrefabParticles"));
-    SetAll(particles, "orbCollectPoolCount", 5, "consumableCollectPoolCount", 2,
-      "orbCollectPrefab", Effect("EffectCollectOrb"), "consumableCollectPrefab", Effect("EffectCollectPickup", "particle1"));
-
-    PrefabTouchEffects touch = Share(Root<PrefabTouchEffects>("PrefabTouchEffects"));
-    SetAll(touch, "swipeEffectCount", 2, "trailEffectCount", 2,
-      "swipeEffectPrefab", Effect("EffectTouchSwipe"), "trailEffectPrefab", Effect("EffectTouchTrail"));
-
-    // The particle effects ParticleManager copies.
-    ParticleManager effects = (ParticleManager)s_Shared[typeof(ParticleManager)];
-    SetAll(effects, "trailPrefab", Prefab("EnemyTrail", typeof(TrailRenderer)), "warpStopPrefab", Effect("WarpStop"));
-    foreach (string weapon in new[] { "beam", "plasma" })
-      foreach (string color in new[] { "Yellow", "Green", "Blue", "Red" })
-        Set(effects, weapon + color + "Explosion", Effect(weapon + color + "Explosion", "Particles"));
   }
 
   static T Pool<T>(string name, string field, GameObject[] prefabs) where T : PrefabsCoreScript
