@@ -324,7 +324,8 @@ public static partial class Scenes
 
   static GameObject Structure(string name, EStructureType type)
   {
-    return PoolPrefab<StructureScript>(name, go => Set(go.GetComponent<StructureScript>(), "m_PieceType", type), typeof(MeshRenderer));
+    return PoolPrefab<StructureScript>(name, go => SetAll(go.GetComponent<StructureScript>(), "m_PieceType", type,
+      "riseTime", 1f, "riseStartY", -50f, "sidePosX", 60f), typeof(MeshRenderer));
   }
 
   // ---- HUD ----
