@@ -1,6 +1,5 @@
 // Stand-in for OctopusClient, the game's own server client (the server can't be had here, as on a machine with no network): never connected, no leaderboard; play records and feedback kept in memory.
 using System.Collections.Generic;
-using UnityEngine;
 
 // Compiled with the game (src/Program.csproj): like the real client, it is the game's own persistent singleton,
 // whose Instance is set in Awake; the boot scene holds it.

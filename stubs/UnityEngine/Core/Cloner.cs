@@ -14,7 +14,7 @@ namespace UnityEngine
     const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
     const int MaxDepth = 10;
 
-    internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation, Transform parent)
+    internal static Object Instantiate(Object original, Vector3? position, Quaternion? rotation)
     {
       if (!original) throw new ArgumentException("The Object you want to instantiate is null.");
       GameObject source = original as GameObject ?? (original as Component)?.m_GameObject;
@@ -32,13 +32,8 @@ namespace UnityEngine
       root.name = source.name + "(Clone)";
       root.m_IsAsset = true; // no lifecycle until it is in place
       Transform t = root.m_Transform;
-      if (parent != null && position == null) t.SetParent(parent, false);
-      else
-      {
-        t.position = position ?? source.m_Transform.position;
-        t.rotation = rotation ?? source.m_Transform.rotation;
-        if (parent != null) t.SetParent(parent, true);
-      }
+      t.position = position ?? source.m_Transform.position;
+      t.rotation = rotation ?? source.m_Transform.rotation;
       root.m_IsAsset = false;
       if (root.activeInHierarchy) Lifecycle.ActivationChanged(root, true);
       return map.TryGetValue(original, out object copy) ? (Object)copy : root;

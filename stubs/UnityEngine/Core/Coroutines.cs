@@ -37,7 +37,6 @@ namespace UnityEngine
     internal enum Wait { None, Frame, Seconds, Fixed, EndOfFrame, Other, Async }
 
     internal MonoBehaviour m_Owner;
-    internal IEnumerator m_Routine;
     internal string m_MethodName;
     internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
     internal bool m_Done;
@@ -61,7 +60,7 @@ namespace UnityEngine
         Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
         return null;
       }
-      var co = new Coroutine { m_Owner = owner, m_Routine = routine, m_MethodName = methodName };
+      var co = new Coroutine { m_Owner = owner, m_MethodName = methodName };
       co.m_Stack.Push(routine);
       s_Running.Add(co);
       Step(co);
@@ -136,24 +135,6 @@ namespace UnityEngine
     {
       foreach (Coroutine co in s_Running.ToArray())
         if (!co.m_Done && due(co)) Step(co);
-    }
-  }
-
-  // Invoke: a method called by name after a delay, in the Update phase.
-  internal static class Invoker
-  {
-    static readonly List<(MonoBehaviour owner, string method, float time)> s_Pending = new List<(MonoBehaviour, string, float)>();
-
-    internal static void Add(MonoBehaviour owner, string method, float delay) { s_Pending.Add((owner, method, Time.time + delay)); }
-    internal static void Cancel(MonoBehaviour owner, string method) { s_Pending.RemoveAll(p => p.owner == (object)owner && (method == null || p.method == method)); }
-    internal static bool IsInvoking(MonoBehaviour owner, string method) { return s_Pending.Exists(p => p.owner == (object)owner && p.method == method); }
-    internal static void Clear() { s_Pending.Clear(); }
-
-    internal static void RunDue()
-    {
-      var due = s_Pending.FindAll(p => p.time <= Time.time);
-      s_Pending.RemoveAll(p => p.time <= Time.time);
-      foreach (var p in due) if (p.owner) Lifecycle.Call(p.owner, p.method);
     }
   }
 }

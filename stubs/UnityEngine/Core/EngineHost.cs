@@ -72,7 +72,7 @@ namespace UnityEngine
 
     // One frame in Unity's order: time and input move on; Start for new scripts; the fixed steps due (FixedUpdate, then
     // WaitForFixedUpdate resumes); Start for scripts added since; Update, then yield null / WaitForSeconds / AsyncOperation
-    // resumes and due Invokes; LateUpdate; WaitForEndOfFrame resumes; Destroy()ed objects go; a pending level load; a pending Application.Quit().
+    // resumes; LateUpdate; WaitForEndOfFrame resumes; Destroy()ed objects go; a pending level load; a pending Application.Quit().
     public static void Frame()
     {
       Time.BeginFrame(FrameTime);
@@ -87,7 +87,6 @@ namespace UnityEngine
       Lifecycle.RunStarts();
       Lifecycle.RunUpdate("Update");
       Scheduler.ResumeUpdate();
-      Invoker.RunDue();
       Lifecycle.RunUpdate("LateUpdate");
       Scheduler.ResumeEndOfFrame();
       World.DestroyDue();
@@ -119,7 +118,6 @@ namespace UnityEngine
     {
       World.Clear();
       Scheduler.Clear();
-      Invoker.Clear();
       Resources.Clear();
       Input.Reset();
       Time.Reset();

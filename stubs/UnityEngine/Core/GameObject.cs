@@ -31,7 +31,6 @@ namespace UnityEngine
     {
       get { return m_ActiveSelf && (m_Transform.m_Parent == null ? !m_IsAsset : m_Transform.m_Parent.m_GameObject.activeInHierarchy); }
     }
-    public bool CompareTag(string tag) { return this.tag == tag; }
 
     public void SetActive(bool value)
     {
@@ -57,14 +56,8 @@ namespace UnityEngine
       return null;
     }
     public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-    public Component[] GetComponents(Type type) { return Gather(type, false, false).ToArray(); }
-    public T[] GetComponents<T>() { return Gather(typeof(T), false, false).ConvertAll(c => (T)(object)c).ToArray(); }
     public Component GetComponentInChildren(Type type) { return Gather(type, true, false).Find(c => true); }
-    public Component GetComponentInChildren(Type type, bool includeInactive) { return Gather(type, true, includeInactive).Find(c => true); }
     public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T)); }
-    public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-    public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-    public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return Gather(type, true, includeInactive).ToArray(); }
     public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
     public T[] GetComponentsInChildren<T>(bool includeInactive) { return Gather(typeof(T), true, includeInactive).ConvertAll(c => (T)(object)c).ToArray(); }
     public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
@@ -97,10 +90,6 @@ namespace UnityEngine
     public void SendMessage(string methodName, object value) { Messages.Send(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
     public void SendMessage(string methodName, SendMessageOptions options) { Messages.Send(this, methodName, null, false, options); }
     public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(this, methodName, value, true, options); }
-    public void BroadcastMessage(string methodName) { Messages.Broadcast(this, methodName, null, false, SendMessageOptions.RequireReceiver); }
-    public void BroadcastMessage(string methodName, object value) { Messages.Broadcast(this, methodName, value, true, SendMessageOptions.RequireReceiver); }
-    public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { Messages.Broadcast(this, methodName, value, true, options); }
-    public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Messages.Upwards(this, methodName, value, true, options); }
 
     // The first active object named so, or found by a "a/b/c" path from a root.
     public static GameObject Find(string name)
@@ -120,12 +109,6 @@ namespace UnityEngine
       }
       foreach (GameObject go in World.Objects()) if (go.name == name && go.activeInHierarchy) return go;
       return null;
-    }
-    public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-    public static GameObject FindGameObjectWithTag(string tag)
-    {
-      GameObject[] all = FindGameObjectsWithTag(tag);
-      return all.Length > 0 ? all[0] : null;
     }
     public static GameObject[] FindGameObjectsWithTag(string tag)
     {

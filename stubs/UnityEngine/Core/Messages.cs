@@ -33,25 +33,5 @@ namespace UnityEngine
     {
       Missing(go, methodName, Deliver(go, methodName, value, hasValue), options);
     }
-
-    internal static void Broadcast(GameObject go, string methodName, object value, bool hasValue, SendMessageOptions options)
-    {
-      Missing(go, methodName, BroadcastTree(go, methodName, value, hasValue), options);
-    }
-
-    static bool BroadcastTree(GameObject go, string methodName, object value, bool hasValue)
-    {
-      bool received = Deliver(go, methodName, value, hasValue);
-      foreach (Transform child in go.m_Transform.m_Children.ToArray())
-        received |= BroadcastTree(child.m_GameObject, methodName, value, hasValue);
-      return received;
-    }
-
-    internal static void Upwards(GameObject go, string methodName, object value, bool hasValue, SendMessageOptions options)
-    {
-      bool received = false;
-      for (Transform t = go.m_Transform; t != null; t = t.m_Parent) received |= Deliver(t.m_GameObject, methodName, value, hasValue);
-      Missing(go, methodName, received, options);
-    }
   }
 }

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's MonoBehaviour (the engine can't be had here): the game's scripts, with coroutines and Invoke.
-using System;
+// Stand-in for UnityEngine's MonoBehaviour (the engine can't be had here): the game's scripts, with coroutines.
 using System.Collections;
 using System.Reflection;
 
@@ -19,13 +18,5 @@ namespace UnityEngine
       return Scheduler.Start(this, (IEnumerator)m.Invoke(this, args), methodName);
     }
     public void StopCoroutine(string methodName) { Scheduler.Stop(this, c => c.m_MethodName == methodName); }
-    public void StopCoroutine(IEnumerator routine) { Scheduler.Stop(this, c => c.m_Routine == routine); }
-    public void StopCoroutine(Coroutine routine) { Scheduler.Stop(this, c => c == routine); }
-    public void StopAllCoroutines() { Scheduler.Stop(this, c => true); }
-
-    public void Invoke(string methodName, float time) { Invoker.Add(this, methodName, time); }
-    public void CancelInvoke() { Invoker.Cancel(this, null); }
-    public void CancelInvoke(string methodName) { Invoker.Cancel(this, methodName); }
-    public bool IsInvoking(string methodName) { return Invoker.IsInvoking(this, methodName); }
   }
 }

@@ -36,13 +36,10 @@ namespace UnityEngine
       return copy;
     }
 
-    public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, null, null); }
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, position, rotation, null); }
-    public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, null, null, parent); }
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, position, rotation, parent); }
+    public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, null); }
+    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, position, rotation); }
 
-    public static void Destroy(Object obj) { Destroy(obj, 0f); }
-    public static void Destroy(Object obj, float t) { if (obj) World.DestroyLater(obj, t); }
+    public static void Destroy(Object obj) { if (obj) World.DestroyLater(obj, 0f); }
     public static void DestroyImmediate(Object obj) { if (obj) World.DestroyNow(obj); }
     public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
@@ -79,5 +76,5 @@ namespace UnityEngine
   }
 
   [Flags]
-  public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
+  public enum HideFlags { HideInHierarchy = 1, HideAndDontSave = 61 }
 }

@@ -66,12 +66,10 @@ namespace UnityEngine
   {
     readonly byte[] m_Bytes;
 
-    public TextAsset() : this("") { }
     public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text); }
     internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
 
     public string text { get { return DecodeText(m_Bytes); } }
-    public byte[] bytes { get { return m_Bytes; } }
     public override string ToString() { return text; }
 
     // UTF-8 text, a byte-order mark dropped.

@@ -14,7 +14,6 @@ namespace UnityEngine
     public Vector3 localPosition { get; set; } = Vector3.zero;
     public Quaternion localRotation { get; set; } = Quaternion.identity;
     public Vector3 localScale { get; set; } = Vector3.one;
-    public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 
     public Vector3 position
     {
@@ -26,12 +25,9 @@ namespace UnityEngine
       get { return m_Parent == null ? localRotation : m_Parent.rotation * localRotation; }
       set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
     }
-    public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
     public Vector3 lossyScale { get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); } }
 
     public Vector3 forward { get { return rotation * Vector3.forward; } }
-    public Vector3 right { get { return rotation * Vector3.right; } }
-    public Vector3 up { get { return rotation * Vector3.up; } }
 
     public Vector3 TransformPoint(Vector3 point)
     {
@@ -50,11 +46,6 @@ namespace UnityEngine
       return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
     }
 
-    public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-    public void Translate(Vector3 translation, Space relativeTo)
-    {
-      position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-    }
     public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
     public void Rotate(Vector3 axis, float angle, Space relativeTo)
     {
@@ -62,7 +53,6 @@ namespace UnityEngine
       if (relativeTo == Space.Self) localRotation = localRotation * turn;
       else rotation = turn * rotation;
     }
-    public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
     public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
     public void LookAt(Vector3 worldPosition, Vector3 worldUp)
     {
@@ -72,10 +62,6 @@ namespace UnityEngine
 
     public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
     public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
-    public int childCount { get { return m_Children.Count; } }
-    public Transform GetChild(int index) { return m_Children[index]; }
-
-    public void SetParent(Transform parent) { SetParent(parent, true); }
 
     // Moves this object under another (keeping its place in the world if asked); its activeInHierarchy may change with it.
     public void SetParent(Transform parent, bool worldPositionStays)
@@ -95,8 +81,6 @@ namespace UnityEngine
       }
       if (wasActive != m_GameObject.activeInHierarchy) Lifecycle.ActivationChanged(m_GameObject, !wasActive);
     }
-
-    public void DetachChildren() { foreach (Transform child in m_Children.ToArray()) child.parent = null; }
 
     // The descendant at a "a/b/c" path of child names, inactive ones too.
     public Transform Find(string name)

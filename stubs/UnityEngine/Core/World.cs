@@ -59,7 +59,6 @@ namespace UnityEngine
       {
         Lifecycle.Disable(mb);
         Scheduler.Stop(mb, co => true);
-        Invoker.Cancel(mb, null);
         if (mb.m_Awoken) Lifecycle.Call(mb, "OnDestroy");
         s_Behaviours.Remove(mb);
       }
