@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -41,5 +42,15 @@ static class Boot
   public static string[] Script(string name, [CallerFilePath] string here = "")
   {
     return File.ReadAllLines(Path.Combine(Path.GetDirectoryName(here), "..", "host", "scripts", name + ".txt"));
+  }
+
+  // A run launched from the menus as run.txt launches it (the area, the launch, the taps through the intro), with Random
+  // seeded so that it plays the same each time. Returns the save folder.
+  public static string Run(int seed, Action prepare = null)
+  {
+    string folder = Menus(prepare);
+    UnityEngine.Random.InitState(seed);
+    Host.Run(Script("run").TakeWhile(l => !l.StartsWith("wait 4")));
+    return folder;
   }
 }

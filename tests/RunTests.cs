@@ -9,20 +9,11 @@ using Xunit;
 // at the start so that the run repeats.
 static class RunLaunch
 {
-  // Returns the save folder.
-  public static string Launch(int seed, System.Action prepare = null)
-  {
-    string save = Boot.Menus(prepare);
-    Random.InitState(seed);
-    Host.Run(Boot.Script("run").TakeWhile(l => !l.StartsWith("wait 4")));
-    return save;
-  }
-
   // With seed 2 and no steering the first gate ends the run at about 100 m, with no orbs and no cubes to resurrect with:
   // the game over popup comes at once. Returns false if it doesn't open.
   public static bool ToGameOver(System.Action prepare = null)
   {
-    Launch(2, prepare);
+    Boot.Run(2, prepare);
     return EngineHost.RunUntil(() => Game.PopUpManager.GameOver.IsOpen, 40f);
   }
 
@@ -84,7 +75,7 @@ public class LaunchedRunTests
     Host.TunerSettings["cheatInvincible"] = "true"; // the ship unsteered lives to stage 2
     try
     {
-      RunLaunch.Launch(2);
+      Boot.Run(2);
       Assert.True(Game.Level.IntroPhase || Game.Level.LevelState == ELevelState.LevelStartPause);
       Assert.True(EngineHost.RunUntil(() => Game.Level.LevelState == ELevelState.LevelStartTitle, 10f));
       Assert.Contains(Host.Shown(), t => t.EndsWith(": Stage 1"));
@@ -121,7 +112,7 @@ public class GameOverRunTests
   public void TheFinalOrbsKeepTheRunsOrbsAndHandOnToTheGameOverAndExit()
   {
     // 100 orbs and 10 cubes saved (the resurrect offer affordable), a high score the run won't beat.
-    RunLaunch.Launch(10, () => { SaveManager.AddOrbs(100); SaveManager.AddCubes(10); SaveManager.SaveCurrency(); PlayerPrefs.SetInt("player_score", 1000000); });
+    Boot.Run(10, () => { SaveManager.AddOrbs(100); SaveManager.AddCubes(10); SaveManager.SaveCurrency(); PlayerPrefs.SetInt("player_score", 1000000); });
     Assert.True(EngineHost.RunUntil(() => Game.Level.LevelState == ELevelState.ResurrectScreen, 60f));
     int orbs = (int)Game.PlayerManager.OrbsPerRun;
     Assert.True(orbs > 0);
@@ -178,7 +169,7 @@ public class NewRecordRunTests
   public void AFirstDeathShowsTheNewRecordAndLevelUpAndSavesThem()
   {
     // One experience point short of level 2 (its 1000): any points level up.
-    string save = RunLaunch.Launch(4, () => PlayerPrefs.SetInt("current_exp", 999));
+    string save = Boot.Run(4, () => PlayerPrefs.SetInt("current_exp", 999));
     Assert.True(EngineHost.RunUntil(() => Game.PopUpManager.NewRecord.IsOpen && !Game.PopUpManager.NewRecord.IsOpening, 60f));
     int score = (int)Scenes.Get(Game.PopUpManager.NewRecord, "m_NewScore");
     Assert.True(score > 0);
