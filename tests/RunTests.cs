@@ -187,3 +187,31 @@ public class NewRecordRunTests
     Assert.Equal(2, PlayerPrefs.GetInt("player_level"));
   }
 }
+
+// Pickups: a booster pickup shot in a run goes to the ship's boosters.
+public class PickupRunTests
+{
+  [Fact]
+  public void APickupShotInARunGivesItsBoosterToTheShip()
+  {
+    Host.TunerSettings["cheatInvincible"] = "true";
+    try
+    {
+      Boot.Run(2);
+      // Shoot at each pickup on screen (a tap at its screen point) until one has reached the ship.
+      Assert.True(EngineHost.RunUntil(() =>
+      {
+        foreach (Pickup pickup in Game.PickupManager.ActivePickups)
+        {
+          Vector3 at = Game.SceneCameraGame.WorldToScreenPoint(pickup.MyTransform.position);
+          if (at.z > 0f && at.x > 0f && at.x < Screen.width && at.y > 0f && at.y < Screen.height) Host.Tap(at.x, at.y);
+        }
+        return SaveManager.PlayerShip.Consumables.Count > 0;
+      }, 150f));
+    }
+    finally
+    {
+      Host.TunerSettings.Clear();
+    }
+  }
+}
