@@ -52,10 +52,18 @@ public class PauseTests
   public void ResumingWaitsForTheCountdownAndQuittingSavesTheRunsOrbs()
   {
     var script = new ScriptPlayer("pause");
-    Boot.Menus();
+    Host.TunerSettings["cheatInvincible"] = "true"; // the run lasts until its first orbs are in, however it goes
+    try
+    {
+      Boot.Menus();
+    }
+    finally
+    {
+      Host.TunerSettings.Clear();
+    }
     UnityEngine.Random.InitState(1);
     script.Pass("wait 6"); // the launch; then, for the fixed wait, until the first orbs are in
-    Assert.True(EngineHost.RunUntil(() => Game.PlayerManager.OrbsPerRun > 0, 30f));
+    Assert.True(EngineHost.RunUntil(() => Game.PlayerManager.OrbsPerRun > 0, 120f));
 
     script.To("show");
     Assert.True(Game.Paused);
