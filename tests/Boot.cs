@@ -22,6 +22,8 @@ static class Boot
   // The program started again on that save folder.
   public static void Again(string folder)
   {
+    // The boot draws random numbers too (its data singletons pick their pockets): seeded, every start is the same.
+    UnityEngine.Random.InitState(0);
     Host.Start(folder);
     EngineHost.RunUntil(() => SaveManager.Initialized, 1f);
   }
