@@ -40,6 +40,27 @@ static class Boot
     return folder;
   }
 
+  // A start (Menus or Run) with the ship invincible (the Tuner's cheatInvincible, with any other Tuner settings already given),
+  // so that a run lasts however it goes; the settings are cleared after the start.
+  public static string Invincible(Func<string> start)
+  {
+    Host.TunerSettings["cheatInvincible"] = "true";
+    try
+    {
+      return start();
+    }
+    finally
+    {
+      Host.TunerSettings.Clear();
+    }
+  }
+
+  // Frames until the menus are up again (the Menus scene loaded, MenuHub started, its fade done).
+  public static bool BackInMenus(float maxSeconds = 30f)
+  {
+    return EngineHost.RunUntil(() => EngineHost.LoadedScene == "Menus" && Host.MenusUp(), maxSeconds) && Host.RunToMenus();
+  }
+
   // The lines of a job script of the host (host/scripts/NAME.txt).
   public static string[] Script(string name, [CallerFilePath] string here = "")
   {

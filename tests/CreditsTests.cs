@@ -16,12 +16,6 @@ public class CreditsTests
     Assert.True(EngineHost.RunUntil(() => (credits = Object.FindObjectOfType<CreditsManager>()) != null && credits.ScrollText, 20f));
   }
 
-  // Frames until the menus are up again (the Menus scene loaded and MenuHub started).
-  static bool BackInMenus(float maxSeconds)
-  {
-    return EngineHost.RunUntil(() => EngineHost.LoadedScene == "Menus" && Host.MenusUp(), maxSeconds) && Host.RunToMenus();
-  }
-
   [Fact]
   public void TheCreditsScrollOverTheTunnelAndATapEndsThem()
   {
@@ -31,7 +25,7 @@ public class CreditsTests
     Assert.NotEmpty(Object.FindObjectsOfType<WorldBuildTunnelPiece>());
 
     Host.Command("tap 320 480");
-    Assert.True(BackInMenus(15f));
+    Assert.True(Boot.BackInMenus(15f));
     Assert.False(Tuner.EnableKaikuEasterEgg);
     Assert.Empty(EngineHost.Errors);
   }
@@ -40,7 +34,7 @@ public class CreditsTests
   public void ScrollingToTheEndTurnsOnTheKaikuEasterEgg()
   {
     OpenCredits();
-    Assert.True(BackInMenus(60f));
+    Assert.True(Boot.BackInMenus(60f));
     Assert.True(Tuner.EnableKaikuEasterEgg);
     Assert.Empty(EngineHost.Errors);
   }

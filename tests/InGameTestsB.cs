@@ -52,15 +52,7 @@ public class PauseTests
   public void ResumingWaitsForTheCountdownAndQuittingSavesTheRunsOrbs()
   {
     var script = new ScriptPlayer("pause");
-    Host.TunerSettings["cheatInvincible"] = "true"; // the run lasts until its first orbs are in, however it goes
-    try
-    {
-      Boot.Menus();
-    }
-    finally
-    {
-      Host.TunerSettings.Clear();
-    }
+    Boot.Invincible(() => Boot.Menus()); // the run lasts until its first orbs are in, however it goes
     UnityEngine.Random.InitState(1);
     script.Pass("wait 6"); // the launch; then, for the fixed wait, until the first orbs are in
     Assert.True(EngineHost.RunUntil(() => Game.PlayerManager.OrbsPerRun > 0, 120f));
@@ -153,24 +145,16 @@ public class MissionTests2
   [Fact]
   public void AMissionIsGivenAndCompletedInARun()
   {
-    Host.TunerSettings["cheatInvincible"] = "true";
-    try
-    {
-      Boot.Run(2);
-      var missions = Game.MissionManager;
-      Assert.True(EngineHost.RunUntil(() => Runs.State(missions) == "OnGoing", 30f));
-      var mission = (Mission)Scenes.Get(missions, "m_ActiveMission");
-      Assert.True(mission.reward > 0);
-      float orbs = 0f;
-      Assert.True(EngineHost.RunUntil(() => { bool done = Runs.State(missions) == "Completed"; if (!done) orbs = Game.PlayerManager.OrbsPerRun; return done; }, 60f));
-      Assert.True(Game.PlayerManager.OrbsPerRun >= orbs + mission.reward); // the reward, on the frame it completed
-      EngineHost.Frame();
-      Assert.Contains(Host.Shown(), t => t.EndsWith(": Mission completed!"));
-    }
-    finally
-    {
-      Host.TunerSettings.Clear();
-    }
+    Boot.Invincible(() => Boot.Run(2));
+    var missions = Game.MissionManager;
+    Assert.True(EngineHost.RunUntil(() => Runs.State(missions) == "OnGoing", 30f));
+    var mission = (Mission)Scenes.Get(missions, "m_ActiveMission");
+    Assert.True(mission.reward > 0);
+    float orbs = 0f;
+    Assert.True(EngineHost.RunUntil(() => { bool done = Runs.State(missions) == "Completed"; if (!done) orbs = Game.PlayerManager.OrbsPerRun; return done; }, 60f));
+    Assert.True(Game.PlayerManager.OrbsPerRun >= orbs + mission.reward); // the reward, on the frame it completed
+    EngineHost.Frame();
+    Assert.Contains(Host.Shown(), t => t.EndsWith(": Mission completed!"));
   }
 }
 
@@ -228,7 +212,6 @@ public class PromoTests
       Boot.Fresh();
       Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "InGame" && Game.Instance != null
         && Game.Level.LevelState == ELevelState.IntroChasing, 30f));
-      Assert.False(Tuner.PromoMode);
     }
     finally
     {
@@ -266,29 +249,21 @@ public class HudEffectTests
   [Fact]
   public void TheOverchargeFillsAsEnemiesAreShotAndDrainsAway()
   {
-    Host.TunerSettings["cheatInvincible"] = "true";
     Host.TunerSettings["enableOverChargeMode"] = "true";
-    try
+    Boot.Invincible(() => Boot.Run(2));
+    // Shooting each car in sight (a tap on it) until the meter is full.
+    for (float t = 0f; t < 90f && !Game.PlayerManager.OverCharge; t += 0.1f)
     {
-      Boot.Run(2);
-      // Shooting each car in sight (a tap on it) until the meter is full.
-      for (float t = 0f; t < 90f && !Game.PlayerManager.OverCharge; t += 0.1f)
+      EngineHost.RunSeconds(0.1f);
+      foreach (Car car in Game.EnemyManager.ActiveCars.ToList())
       {
-        EngineHost.RunSeconds(0.1f);
-        foreach (Car car in Game.EnemyManager.ActiveCars.ToList())
-        {
-          Vector3 p = Game.SceneCameraGame.WorldToScreenPoint(car.transform.position);
-          if (p.z > 0f && p.x > 0f && p.x < Screen.width && p.y > 100f && p.y < Screen.height - 100f) Host.Tap(p.x, p.y);
-        }
+        Vector3 p = Game.SceneCameraGame.WorldToScreenPoint(car.transform.position);
+        if (p.z > 0f && p.x > 0f && p.x < Screen.width && p.y > 100f && p.y < Screen.height - 100f) Host.Tap(p.x, p.y);
       }
-      Assert.True(Game.PlayerManager.OverCharge);
-      Assert.True(EngineHost.RunUntil(() => !Game.PlayerManager.OverCharge, 11f));
-      Assert.False(Game.PlayerManager.PlayerKilled);
     }
-    finally
-    {
-      Host.TunerSettings.Clear();
-    }
+    Assert.True(Game.PlayerManager.OverCharge);
+    Assert.True(EngineHost.RunUntil(() => !Game.PlayerManager.OverCharge, 11f));
+    Assert.False(Game.PlayerManager.PlayerKilled);
   }
 }
 

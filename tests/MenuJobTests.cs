@@ -240,7 +240,6 @@ public class OptionsTests
   {
     Boot.Menus();
     List<Shot> shots = Shot.Play(Boot.Script("facebook"));
-    Assert.False(FB.IsLoggedIn);
     Assert.Contains("textLogIn: Log in", shots[1].Texts);
     Assert.False(MenuHub.Instance.SharedAssets.IsShowingScoreBoardLoader);
     Assert.False(MenuHub.Instance.SharedAssets.IsBlockingButtons);

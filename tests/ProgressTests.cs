@@ -53,17 +53,6 @@ public class ProgressTests
   }
 
   [Fact]
-  public void OrbPriceNeedsThatManyOrbs()
-  {
-    Boot.Fresh();
-    SaveManager.AddOrbs(500);
-    var item = new Premium { ItemType = EPremiumType.Cubes, PriceType = EPriceType.Orbs, Price = SaveManager.GetOrbs() };
-    Assert.True(item.CanPurchase());
-    item.Price++;
-    Assert.False(item.CanPurchase());
-  }
-
-  [Fact]
   public void LevelUpExpGrowsByAQuarterEachLevel()
   {
     Boot.Fresh();

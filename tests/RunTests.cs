@@ -16,11 +16,6 @@ static class RunLaunch
     Boot.Run(2, prepare);
     return EngineHost.RunUntil(() => Game.PopUpManager.GameOver.IsOpen, 40f);
   }
-
-  public static bool BackInMenus()
-  {
-    return EngineHost.RunUntil(() => EngineHost.LoadedScene == "Menus" && Host.MenusUp(), 30f) && Host.RunToMenus();
-  }
 }
 
 public class TutorialRunTests
@@ -72,31 +67,23 @@ public class LaunchedRunTests
   [Fact]
   public void ARunFromTheMenusShowsItsStageTitleAndChangesStageByDistance()
   {
-    Host.TunerSettings["cheatInvincible"] = "true"; // the ship unsteered lives to stage 2
-    try
-    {
-      Boot.Run(2);
-      Assert.True(Game.Level.IntroPhase || Game.Level.LevelState == ELevelState.LevelStartPause);
-      Assert.True(EngineHost.RunUntil(() => Game.Level.LevelState == ELevelState.LevelStartTitle, 10f));
-      Assert.Contains(Host.Shown(), t => t.EndsWith(": Stage 1"));
+    Boot.Invincible(() => Boot.Run(2)); // the ship unsteered lives to stage 2
+    Assert.True(Game.Level.IntroPhase || Game.Level.LevelState == ELevelState.LevelStartPause);
+    Assert.True(EngineHost.RunUntil(() => Game.Level.LevelState == ELevelState.LevelStartTitle, 10f));
+    Assert.Contains(Host.Shown(), t => t.EndsWith(": Stage 1"));
 
-      // Enemies and gates come as area 1's pockets say; orbs collected. Stage 2 starts after its 600 m.
-      var seen = new HashSet<EHazardZonePhase>();
-      Assert.True(EngineHost.RunUntil(() =>
-      {
-        foreach (EHazardZonePhase type in System.Enum.GetValues(typeof(EHazardZonePhase)))
-          if (Game.EnemyManager.ActiveCount(type) > 0) seen.Add(type);
-        return Game.Level.CurrentLevel == 2;
-      }, 60f));
-      Assert.InRange(Game.Level.TraveledDistance, 600, 620);
-      Assert.Contains(EHazardZonePhase.Car, seen);
-      Assert.Contains(EHazardZonePhase.Pillar, seen);
-      Assert.True(Game.PlayerManager.OrbsPerRun > 0);
-    }
-    finally
+    // Enemies and gates come as area 1's pockets say; orbs collected. Stage 2 starts after its 600 m.
+    var seen = new HashSet<EHazardZonePhase>();
+    Assert.True(EngineHost.RunUntil(() =>
     {
-      Host.TunerSettings.Clear();
-    }
+      foreach (EHazardZonePhase type in System.Enum.GetValues(typeof(EHazardZonePhase)))
+        if (Game.EnemyManager.ActiveCount(type) > 0) seen.Add(type);
+      return Game.Level.CurrentLevel == 2;
+    }, 60f));
+    Assert.InRange(Game.Level.TraveledDistance, 600, 620);
+    Assert.Contains(EHazardZonePhase.Car, seen);
+    Assert.Contains(EHazardZonePhase.Pillar, seen);
+    Assert.True(Game.PlayerManager.OrbsPerRun > 0);
   }
 }
 
@@ -130,7 +117,7 @@ public class GameOverRunTests
     Assert.Equal(10, SaveManager.GetCubes());
 
     Host.Command("send GameOverPopUp OnExit");
-    Assert.True(RunLaunch.BackInMenus());
+    Assert.True(Boot.BackInMenus());
     Assert.Equal(EMenuType.Main, MenuHub.Instance.CurrentMenu);
     Assert.Equal(100 + orbs, SaveManager.GetOrbs());
   }
@@ -157,7 +144,7 @@ public class GameOverRunTests
   {
     Assert.True(RunLaunch.ToGameOver());
     Host.Command("send GameOverPopUp OnUpgrade");
-    Assert.True(RunLaunch.BackInMenus());
+    Assert.True(Boot.BackInMenus());
     Assert.True(EngineHost.RunUntil(() => MenuHub.Instance.ShipEquipMode == EShipEquipMode.Perks, 5f));
   }
 }
@@ -194,24 +181,16 @@ public class PickupRunTests
   [Fact]
   public void APickupShotInARunGivesItsBoosterToTheShip()
   {
-    Host.TunerSettings["cheatInvincible"] = "true";
-    try
+    Boot.Invincible(() => Boot.Run(2));
+    // Shoot at each pickup on screen (a tap at its screen point) until one has reached the ship.
+    Assert.True(EngineHost.RunUntil(() =>
     {
-      Boot.Run(2);
-      // Shoot at each pickup on screen (a tap at its screen point) until one has reached the ship.
-      Assert.True(EngineHost.RunUntil(() =>
+      foreach (Pickup pickup in Game.PickupManager.ActivePickups)
       {
-        foreach (Pickup pickup in Game.PickupManager.ActivePickups)
-        {
-          Vector3 at = Game.SceneCameraGame.WorldToScreenPoint(pickup.MyTransform.position);
-          if (at.z > 0f && at.x > 0f && at.x < Screen.width && at.y > 0f && at.y < Screen.height) Host.Tap(at.x, at.y);
-        }
-        return SaveManager.PlayerShip.Consumables.Count > 0;
-      }, 150f));
-    }
-    finally
-    {
-      Host.TunerSettings.Clear();
-    }
+        Vector3 at = Game.SceneCameraGame.WorldToScreenPoint(pickup.MyTransform.position);
+        if (at.z > 0f && at.x > 0f && at.x < Screen.width && at.y > 0f && at.y < Screen.height) Host.Tap(at.x, at.y);
+      }
+      return SaveManager.PlayerShip.Consumables.Count > 0;
+    }, 150f));
   }
 }

@@ -27,21 +27,19 @@ public static class GA_Queue
 {
   // The events waiting to be sent: name and value, in order. Nothing is ever sent from here.
   public static readonly List<KeyValuePair<string, float?>> Queued = new List<KeyValuePair<string, float?>>();
-  public static bool Paused { get; private set; }
 
   internal static void Add(string eventName, float? eventValue)
   {
     Queued.Add(new KeyValuePair<string, float?>(eventName, eventValue));
   }
 
+  // With no network there is no sending to pause or resume.
   public static void PauseQueue()
   {
-    Paused = true;
   }
 
   public static void ResumeQueue()
   {
-    Paused = false;
   }
 
   // With no network the queue stays as it is.

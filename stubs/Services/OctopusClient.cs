@@ -24,80 +24,59 @@ public class OctopusClient : MonoBehaviourSingletonPersistent<OctopusClient>
     }
   }
 
-  // The record of one run, as the game reports it: each event is kept in Events ("Name arg arg ..."); nothing is sent.
+  // The record of one run, as the game reports it: with no server, nothing is kept or sent.
   public class PlayRecord
   {
-    public readonly List<string> Events = new List<string>();
-
-    private void Add(params object[] parts)
-    {
-      Events.Add(string.Join(" ", parts));
-    }
-
     public void GameStart(string shipName)
     {
-      Events.Clear();
-      Add("GameStart", shipName);
     }
 
     public void GameEndAndSend(string killedBy, float x, int distance, int score)
     {
-      Add("GameEnd", killedBy, x, distance, score);
     }
 
     public void SwipeLeft(float x, int distance)
     {
-      Add("SwipeLeft", x, distance);
     }
 
     public void SwipeRight(float x, int distance)
     {
-      Add("SwipeRight", x, distance);
     }
 
     public void Tap(string target, float x, float y, int distance)
     {
-      Add("Tap", target, x, y, distance);
     }
 
     public void AddOrb(float value, float x, int distance)
     {
-      Add("AddOrb", value, x, distance);
     }
 
     public void ConsumeSecondChance(float x, int distance)
     {
-      Add("ConsumeSecondChance", x, distance);
     }
 
     public void ConsumeBoost(float x, int distance)
     {
-      Add("ConsumeBoost", x, distance);
     }
 
     public void ConsumeBomb(float x, int distance)
     {
-      Add("ConsumeBomb", x, distance);
     }
 
     public void ConsumeDrone(float x, int distance)
     {
-      Add("ConsumeDrone", x, distance);
     }
 
     public void ConsumeMagnet(float x, int distance)
     {
-      Add("ConsumeMagnet", x, distance);
     }
 
     public void ConsumeMultiplier(float x, int distance)
     {
-      Add("ConsumeMultiplier", x, distance);
     }
 
     public void ConsumeShield(float x, int distance)
     {
-      Add("ConsumeShield", x, distance);
     }
   }
 

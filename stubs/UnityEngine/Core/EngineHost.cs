@@ -7,20 +7,14 @@ namespace UnityEngine
 {
   public static class EngineHost
   {
-    internal const int DefaultScreenWidth = 640, DefaultScreenHeight = 960;
-    internal const float DefaultScreenDpi = 326f;
-
     // Seconds of unscaled time one Frame() lasts (Time.deltaTime is this times Time.timeScale).
     public static float FrameTime { get; set; } = 1f / 30f;
 
     // Builds the named scene's objects; called at the end of the frame in which Application.LoadLevel(Async) asked for it, after the old scene is gone.
     public static Action<string> SceneBuilder { get; set; }
 
-    // Tried first by Resources.Load(path, type); a null answer falls back to text files, then to a blank placeholder.
+    // Tried first by Resources.Load(path, type); a null answer falls back to a blank placeholder.
     public static Func<string, Type, Object> ResourceLoader { get; set; }
-
-    // The folder Resources.Load reads text files from (path + .txt/.json/.xml/.bytes); null: none.
-    public static string ResourcesFolder { get; set; }
 
     // Application.persistentDataPath, where PlayerPrefs.Save() writes; set it before the first PlayerPrefs use (or call Reset() after).
     public static string PersistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "Program", "persistent");
@@ -50,21 +44,13 @@ namespace UnityEngine
     // The name of the scene loaded last (also Application.loadedLevelName).
     public static string LoadedScene { get { return Application.s_LoadedLevelName; } }
 
-    // Sets Screen.width, Screen.height (and Screen.dpi); the default is a 640x960 portrait screen at 326 dpi (a retina phone; TouchKit designs for 320x480).
-    public static void SetScreen(int width, int height, float dpi = DefaultScreenDpi)
-    {
-      Screen.width = width;
-      Screen.height = height;
-      Screen.dpi = dpi;
-    }
-
     // Input feed: a finger (id) goes down, moves, or lifts at screen pixels (x, y) (origin bottom-left). Each takes effect at the
-    // next Frame(); a finger has one event a frame (Began, Moved, Ended), later ones wait for the next frames. Touch 0 also drives the mouse.
+    // next Frame(); a finger has one event a frame (Began, Moved, Ended), later ones wait for the next frames.
     public static void TouchDown(int id, float x, float y) { Input.FeedTouch(id, TouchPhase.Began, x, y); }
     public static void TouchMove(int id, float x, float y) { Input.FeedTouch(id, TouchPhase.Moved, x, y); }
     public static void TouchUp(int id, float x, float y) { Input.FeedTouch(id, TouchPhase.Ended, x, y); }
 
-    // A key pressed for the next frame (GetKeyDown and GetKey), released the frame after (GetKeyUp).
+    // A key pressed for the next frame, released the frame after (GetKeyUp).
     public static void PressKey(KeyCode key) { Input.FeedKey(key); }
 
     // An inactive, out-of-scene object to build a prefab on: its scripts get no Awake until a copy is instantiated; it survives loads.

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Input (the engine can't be had here): touches, the mouse they drive, and keys, fed by the host frame by frame.
+// Stand-in for UnityEngine's Input (the engine can't be had here): touches and keys, fed by the host frame by frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -8,25 +8,16 @@ namespace UnityEngine
     static readonly List<Touch> s_Touches = new List<Touch>();
     static readonly List<(int id, TouchPhase phase, Vector2 pos)> s_TouchFeed = new List<(int, TouchPhase, Vector2)>();
     static readonly List<KeyCode> s_KeyFeed = new List<KeyCode>();
-    static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Down = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
-    static bool s_MouseHeld, s_MouseDown, s_MouseUp;
+    static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>(), s_Up = new HashSet<KeyCode>();
 
     public static Touch[] touches { get { return s_Touches.ToArray(); } }
-    public static int touchCount { get { return s_Touches.Count; } }
-    public static Touch GetTouch(int index) { return s_Touches[index]; }
-    public static Vector3 mousePosition { get; private set; }
-    public static bool GetMouseButton(int button) { return button == 0 && s_MouseHeld; }
-    public static bool GetMouseButtonDown(int button) { return button == 0 && s_MouseDown; }
-    public static bool GetMouseButtonUp(int button) { return button == 0 && s_MouseUp; }
-    public static bool GetKey(KeyCode key) { return s_Held.Contains(key); }
-    public static bool GetKeyDown(KeyCode key) { return s_Down.Contains(key); }
     public static bool GetKeyUp(KeyCode key) { return s_Up.Contains(key); }
-    public static void ResetInputAxes() { s_Down.Clear(); s_Up.Clear(); s_MouseDown = s_MouseUp = false; }
+    public static void ResetInputAxes() { s_Up.Clear(); }
 
     internal static void FeedTouch(int id, TouchPhase phase, float x, float y) { s_TouchFeed.Add((id, phase, new Vector2(x, y))); }
     internal static void FeedKey(KeyCode key) { s_KeyFeed.Add(key); }
 
-    // The start of a frame: ended touches go, the fed events apply (one per finger a frame, the rest wait), the mouse follows the first touch.
+    // The start of a frame: ended touches go, the fed events apply (one per finger a frame, the rest wait).
     internal static void BeginFrame(float deltaTime)
     {
       s_Touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
@@ -58,26 +49,17 @@ namespace UnityEngine
           s_Touches[i] = t;
         }
       }
-      bool wasHeld = s_MouseHeld;
-      s_MouseHeld = s_Touches.Count > 0 && s_Touches[0].phase != TouchPhase.Ended && s_Touches[0].phase != TouchPhase.Canceled;
-      if (s_Touches.Count > 0) mousePosition = new Vector3(s_Touches[0].position.x, s_Touches[0].position.y, 0f);
-      s_MouseDown = s_MouseHeld && !wasHeld;
-      s_MouseUp = wasHeld && !s_MouseHeld;
-
       s_Up.Clear();
       s_Up.UnionWith(s_Held);
       s_Held.Clear();
-      s_Down.Clear();
-      foreach (KeyCode k in s_KeyFeed) { s_Down.Add(k); s_Held.Add(k); s_Up.Remove(k); }
+      foreach (KeyCode k in s_KeyFeed) { s_Held.Add(k); s_Up.Remove(k); }
       s_KeyFeed.Clear();
     }
 
     internal static void Reset()
     {
       s_Touches.Clear(); s_TouchFeed.Clear(); s_KeyFeed.Clear();
-      s_Held.Clear(); s_Down.Clear(); s_Up.Clear();
-      s_MouseHeld = s_MouseDown = s_MouseUp = false;
-      mousePosition = Vector3.zero;
+      s_Held.Clear(); s_Up.Clear();
     }
   }
 

@@ -37,13 +37,10 @@ namespace UnityEngine
     public static void SetInt(string key, int value) { DeleteKey(key); s_Ints[key] = value; }
     public static float GetFloat(string key) { return GetFloat(key, 0f); }
     public static float GetFloat(string key, float defaultValue) { EnsureLoaded(); return s_Floats.TryGetValue(key, out float v) ? v : defaultValue; }
-    public static void SetFloat(string key, float value) { DeleteKey(key); s_Floats[key] = value; }
     public static string GetString(string key) { return GetString(key, ""); }
     public static string GetString(string key, string defaultValue) { EnsureLoaded(); return s_Strings.TryGetValue(key, out string v) ? v : defaultValue; }
     public static void SetString(string key, string value) { DeleteKey(key); s_Strings[key] = value; }
-    public static bool HasKey(string key) { EnsureLoaded(); return s_Ints.ContainsKey(key) || s_Floats.ContainsKey(key) || s_Strings.ContainsKey(key); }
     public static void DeleteKey(string key) { EnsureLoaded(); s_Ints.Remove(key); s_Floats.Remove(key); s_Strings.Remove(key); }
-    public static void DeleteAll() { EnsureLoaded(); s_Ints.Clear(); s_Floats.Clear(); s_Strings.Clear(); }
 
     public static void Save()
     {

@@ -1,24 +1,21 @@
-// Stand-in for UnityEngine's Resources and TextAsset (the engine can't be had here): text from files, the host's assets, blank placeholders for art.
+// Stand-in for UnityEngine's Resources and TextAsset (the engine can't be had here): the host's assets, blank placeholders for art.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text;
 
 namespace UnityEngine
 {
   public static class Resources
   {
-    static readonly string[] s_TextExtensions = { ".txt", ".json", ".xml", ".bytes" };
     static readonly Dictionary<(string, Type), Object> s_Loaded = new Dictionary<(string, Type), Object>();
 
     public static Object Load(string path) { return Load(path, typeof(Object)); }
     public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
-    // The same asset for the same path: the host's, else a text file, else a blank placeholder of the asked type.
+    // The same asset for the same path: the host's, else a blank placeholder of the asked type.
     public static Object Load(string path, Type type)
     {
       if (s_Loaded.TryGetValue((path, type), out Object asset) && asset) return asset;
-      asset = EngineHost.ResourceLoader?.Invoke(path, type) ?? LoadText(path, type) ?? Placeholder(path, type);
+      asset = EngineHost.ResourceLoader?.Invoke(path, type) ?? Placeholder(path, type);
       if (asset is GameObject go) go.m_IsAsset = true;
       s_Loaded[(path, type)] = asset;
       return asset;
@@ -32,17 +29,6 @@ namespace UnityEngine
 
     public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
     public static void UnloadAsset(Object assetToUnload) { }
-
-    static Object LoadText(string path, Type type)
-    {
-      if (EngineHost.ResourcesFolder == null || !type.IsAssignableFrom(typeof(TextAsset))) return null;
-      foreach (string ext in s_TextExtensions)
-      {
-        string file = Path.Combine(EngineHost.ResourcesFolder, path + ext);
-        if (File.Exists(file)) return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileName(path) };
-      }
-      return null;
-    }
 
     static Object Placeholder(string path, Type type)
     {
@@ -64,19 +50,9 @@ namespace UnityEngine
 
   public class TextAsset : Object
   {
-    readonly byte[] m_Bytes;
+    public TextAsset(string text) { this.text = text; }
 
-    public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text); }
-    internal TextAsset(byte[] bytes) { m_Bytes = bytes; }
-
-    public string text { get { return DecodeText(m_Bytes); } }
+    public string text { get; }
     public override string ToString() { return text; }
-
-    // UTF-8 text, a byte-order mark dropped.
-    static string DecodeText(byte[] bytes)
-    {
-      string s = Encoding.UTF8.GetString(bytes);
-      return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
-    }
   }
 }

@@ -124,12 +124,6 @@ namespace UnityEngine
 
     private static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-    public static float Angle(Quaternion a, Quaternion b)
-    {
-      float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-      return dot > 0.999999f ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-    }
-
     public static Quaternion Inverse(Quaternion q)
     {
       float n = Dot(q, q);

@@ -40,6 +40,5 @@ namespace UnityEngine
     public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
     public Texture GetTexture(string name) { Texture value; return m_Textures.TryGetValue(name, out value) ? value : null; }
     public void SetTextureOffset(string name, Vector2 offset) { m_Offsets[name] = offset; }
-    public Vector2 GetTextureOffset(string name) { Vector2 value; return m_Offsets.TryGetValue(name, out value) ? value : Vector2.zero; }
   }
 }

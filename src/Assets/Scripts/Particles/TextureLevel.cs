@@ -5,18 +5,18 @@ using UnityEngine;
 [Serializable]
 public class TextureLevel
 {
-  [SerializeField]
-  private Texture2D texture;
-  [SerializeField]
-  private int level;
+    [SerializeField]
+    private Texture2D texture;
+    [SerializeField]
+    private int level;
 
-  public Texture2D GetTexture()
-  {
-    return texture;
-  }
+    public Texture2D GetTexture()
+    {
+        return texture;
+    }
 
-  public bool IsLevel(int levelId)
-  {
-    return level == levelId;
-  }
+    public bool IsLevel(int levelId)
+    {
+        return level == levelId;
+    }
 }

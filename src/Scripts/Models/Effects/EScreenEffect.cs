@@ -1,6 +1,6 @@
 public enum EScreenEffect
 {
-  BoosterActivation = 0,
-  RiskyDodge,
-  Shield
+	BoosterActivation = 0,
+	RiskyDodge,
+	Shield
 }

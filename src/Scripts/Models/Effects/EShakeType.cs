@@ -1,12 +1,12 @@
 public enum EShakeType
 {
-  Invalid = 0,
-  Explosion,
-  KaikuDefault,
-  KaikuIntroEnter,
-  PlayerBomb,
-  PlayerExplosion,
-  PlayerShoot,
-  TrainPassing,
-  WarpStop
+	Invalid = 0,
+	Explosion,
+	KaikuDefault,
+	KaikuIntroEnter,
+	PlayerBomb,
+	PlayerExplosion,
+	PlayerShoot,
+	TrainPassing,
+	WarpStop
 }

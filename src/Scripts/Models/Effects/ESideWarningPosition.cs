@@ -1,5 +1,5 @@
 public enum ESideWarningPosition
 {
-  Left = 0,
-  Right
+	Left = 0,
+	Right
 }

@@ -1,8 +1,8 @@
 public enum ETextStripeColor
 {
-  Blue = 0,
-  Empty,
-  HalfBlue,
-  SolidBlue,
-  White
+	Blue = 0,
+	Empty,
+	HalfBlue,
+	SolidBlue,
+	White
 }

@@ -1,6 +1,6 @@
 public enum ETextStripeSize
 {
-  Small = 0,
-  Normal,
-  Big
+	Small = 0,
+	Normal,
+	Big
 }

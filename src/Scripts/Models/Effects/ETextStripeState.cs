@@ -1,7 +1,7 @@
 public enum ETextStripeState
 {
-  Hidden = 0,
-  FadeIn,
-  Visible,
-  FadeOut
+	Hidden = 0,
+	FadeIn,
+	Visible,
+	FadeOut
 }

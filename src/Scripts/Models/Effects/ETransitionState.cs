@@ -1,11 +1,11 @@
 public enum ETransitionState
 {
-  Visible = 0,
-  Hidden,
-  MovingIn,
-  MovingOut,
-  ZoomIn,
-  ZoomOut,
-  IsShowing,
-  Default
+	Visible = 0,
+	Hidden,
+	MovingIn,
+	MovingOut,
+	ZoomIn,
+	ZoomOut,
+	IsShowing,
+	Default
 }

@@ -1,4 +1,4 @@
 public enum MoveType
 {
-  TypeTime = 0
+	TypeTime = 0
 }

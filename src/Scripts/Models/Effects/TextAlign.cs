@@ -1,7 +1,7 @@
 public enum TextAlign
 {
-  Left = 0,
-  Center,
-  Right,
-  ScreenCenter
+	Left = 0,
+	Center,
+	Right,
+	ScreenCenter
 }

@@ -1,5 +1,5 @@
 public enum TextColor
 {
-  White = 0,
-  Golden
+	White = 0,
+	Golden
 }

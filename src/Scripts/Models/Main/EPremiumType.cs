@@ -1,7 +1,7 @@
 public enum EPremiumType
 {
-  Cubes = 0,
-  ExtraLife,
-  FullLives,
-  Orbs
+	Cubes = 0,
+	ExtraLife,
+	FullLives,
+	Orbs
 }

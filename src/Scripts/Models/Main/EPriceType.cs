@@ -1,7 +1,7 @@
 public enum EPriceType
 {
-  Orbs = 0,
-  Cubes,
-  IAP,
-  Gold
+	Orbs = 0,
+	Cubes,
+	IAP,
+	Gold
 }

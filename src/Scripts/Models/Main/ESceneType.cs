@@ -1,7 +1,7 @@
 public enum ESceneType
 {
-  Invalid = 0,
-  Menus,
-  InGame,
-  Credits
+	Invalid = 0,
+	Menus,
+	InGame,
+	Credits
 }

@@ -1,7 +1,7 @@
 public enum EScoreType
 {
-  Collect = 0,
-  Destroy,
-  DestroyFull,
-  Evade
+	Collect = 0,
+	Destroy,
+	DestroyFull,
+	Evade
 }

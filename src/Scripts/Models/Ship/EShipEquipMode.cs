@@ -1,5 +1,5 @@
 public enum EShipEquipMode
 {
-  Consumables = 0,
-  Perks
+	Consumables = 0,
+	Perks
 }

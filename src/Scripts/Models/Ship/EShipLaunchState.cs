@@ -1,7 +1,7 @@
 public enum EShipLaunchState
 {
-  Preparation = 0,
-  Wait,
-  Launch,
-  Finished
+	Preparation = 0,
+	Wait,
+	Launch,
+	Finished
 }

@@ -1,4 +1,4 @@
 public enum EShipOwner
 {
-  Player = 0
+	Player = 0
 }

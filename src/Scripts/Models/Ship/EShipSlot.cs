@@ -1,13 +1,13 @@
 public enum EShipSlot
 {
-  Weapon = 0,
-  Dodge,
-  Bomb,
-  Boost,
-  Drone,
-  Magnet,
-  Multiplier,
-  Shield,
-  Max,
-  Unknown
+	Weapon = 0,
+	Dodge,
+	Bomb,
+	Boost,
+	Drone,
+	Magnet,
+	Multiplier,
+	Shield,
+	Max,
+	Unknown
 }

@@ -1,9 +1,9 @@
 public enum EShipZoomState
 {
-  Normal = 0,
-  CloseUp,
-  PerkScreen,
-  LaunchClose,
-  LaunchFar,
-  Wait
+	Normal = 0,
+	CloseUp,
+	PerkScreen,
+	LaunchClose,
+	LaunchFar,
+	Wait
 }

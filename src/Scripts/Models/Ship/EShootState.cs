@@ -1,8 +1,8 @@
 public enum EShootState
 {
-  Waiting = 0,
-  Shooting,
-  CoolDownAction,
-  CoolDownPause,
-  OverDrivePause
+	Waiting = 0,
+	Shooting,
+	CoolDownAction,
+	CoolDownPause,
+	OverDrivePause
 }

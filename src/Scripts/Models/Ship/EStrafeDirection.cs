@@ -1,6 +1,6 @@
 public enum EStrafeDirection
 {
-  None = 0,
-  Left,
-  Right
+	None = 0,
+	Left,
+	Right
 }

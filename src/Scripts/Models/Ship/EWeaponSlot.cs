@@ -1,7 +1,7 @@
 public enum EWeaponSlot
 {
-  Left = 0,
-  Right,
-  Top,
-  Count
+	Left = 0,
+	Right,
+	Top,
+	Count
 }

@@ -1,7 +1,7 @@
 public enum EWeaponState
 {
-  Idle = 0,
-  Targeting,
-  LockedOn,
-  WaitToTarget
+	Idle = 0,
+	Targeting,
+	LockedOn,
+	WaitToTarget
 }

@@ -1,6 +1,6 @@
 public enum EWeaponType
 {
-  Plasma = 0,
-  Laser,
-  Max
+	Plasma = 0,
+	Laser,
+	Max
 }

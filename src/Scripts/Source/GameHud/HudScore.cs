@@ -5,24 +5,24 @@ using UnityEngine;
 /////////////////////////////////////////////////////
 public class HudScore : MonoBehaviour
 {
-  [SerializeField]
-  private HudCounter counter;
+    [SerializeField]
+    private HudCounter counter;
 
-  private bool m_Active;
+    private bool m_Active;
 
-  public void Activate()
-  {
-    counter.SetValue(0);
-    m_Active = true;
-  }
-
-  private void Update()
-  {
-    if (!m_Active || Game.Entering || Game.Exiting)
+    public void Activate()
     {
-      return;
+        counter.SetValue(0);
+        m_Active = true;
     }
 
-    counter.SetValue((int)Game.ScoreManager.BaseScore);
-  }
+    private void Update()
+    {
+        if (!m_Active || Game.Entering || Game.Exiting)
+        {
+            return;
+        }
+
+        counter.SetValue((int)Game.ScoreManager.BaseScore);
+    }
 }

@@ -2,6 +2,14 @@ using UnityEngine;
 
 public class MenuIcon
 {
+	public enum ETransitionState
+	{
+		Visible,
+		Hidden,
+		MovingIn,
+		MovingOut
+	}
+
 	private GameObject m_IconObject;
 	private Transform m_MyTransform;
 	private Transform m_IconTransform;

@@ -1,12 +1,12 @@
 public enum ESpeedShift
 {
-  None = 0,
-  BigScoreKill,
-  BoosterActivation,
-  PlayerExplosion,
-  RiskyDodge,
-  ShieldLevelMusicDown,
-  ShieldLevelMusicUp,
-  TutorialSlowDown,
-  TutorialSpeedUp
+	None = 0,
+	BigScoreKill,
+	BoosterActivation,
+	PlayerExplosion,
+	RiskyDodge,
+	ShieldLevelMusicDown,
+	ShieldLevelMusicUp,
+	TutorialSlowDown,
+	TutorialSpeedUp
 }

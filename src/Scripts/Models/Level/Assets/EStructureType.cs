@@ -1,8 +1,8 @@
 public enum EStructureType
 {
-  CenterStructure = 0,
-  LeftSideStructure,
-  RightSideStructure,
-  SideStructure,
-  SideStructureRotating
+	CenterStructure = 0,
+	LeftSideStructure,
+	RightSideStructure,
+	SideStructure,
+	SideStructureRotating
 }

@@ -1,5 +1,5 @@
 public enum ETunnelPieceName
 {
-  FloorTrain1 = 0,
-  FloowConnector
+	FloorTrain1 = 0,
+	FloowConnector
 }

@@ -1,6 +1,6 @@
 public enum ETunnelPieceType
 {
-  Floor = 0,
-  Wall,
-  PathMarker
+	Floor = 0,
+	Wall,
+	PathMarker
 }

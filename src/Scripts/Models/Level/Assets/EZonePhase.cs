@@ -1,6 +1,6 @@
 public enum EZonePhase
 {
-  None = 0,
-  OrbField,
-  HazardZone
+	None = 0,
+	OrbField,
+	HazardZone
 }

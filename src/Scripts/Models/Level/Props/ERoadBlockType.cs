@@ -1,6 +1,6 @@
 public enum ERoadBlockType
 {
-  Center = 0,
-  Left,
-  Right
+	Center = 0,
+	Left,
+	Right
 }

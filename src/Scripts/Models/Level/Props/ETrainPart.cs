@@ -1,7 +1,7 @@
 public enum ETrainPart
 {
-  Engine = 0,
-  FirstCargo,
-  OtherCargo,
-  LastCargo
+	Engine = 0,
+	FirstCargo,
+	OtherCargo,
+	LastCargo
 }

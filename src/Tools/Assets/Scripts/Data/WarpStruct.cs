@@ -1,7 +1,7 @@
 // One warp of WarpData: the level it warps to and its price.
 public struct WarpStruct
 {
-  public int level;
-  public EPriceType priceType;
-  public int priceValue;
+    public int level;
+    public EPriceType priceType;
+    public int priceValue;
 }
