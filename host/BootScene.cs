@@ -56,6 +56,7 @@ public static partial class Scenes
     Data<WarpData>("m_TextFile", "WarpData.xml");
     Data<ResurrectData>("m_TextFile", "ResurrectData.xml");
     Data<PremiumData>("m_XmlFile", "PremiumData.xml");
+    Root<BillingStore>("BillingStore");
     Data<CheatData>("xmlFile", "CheatData.xml");
     Data<EnemyData>("jsonData", "EnemyData.json");
     PocketData pockets = Root<PocketData>("PocketData");

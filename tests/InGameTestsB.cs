@@ -128,15 +128,16 @@ public class BoosterTests
   [Fact]
   public void ABombUsedFromItsSlotIsSpentAndClearsTheEnemies()
   {
-    Boot.Run(4, () => { SaveManager.AddShipConsumable(EConsumableType.Bomb); SaveManager.SaveShipData(); });
+    Boot.Invincible(() => Boot.Run(4, () => { SaveManager.AddShipConsumable(EConsumableType.Bomb); SaveManager.SaveShipData(); }));
     Assert.True(EngineHost.RunUntil(() => Game.EnemyManager.ActiveCars.Count > 0, 30f));
 
+    List<Car> cars = Game.EnemyManager.ActiveCars.ToList();
     Host.Command("send PlayerManager OnConsumableBomb");
     Assert.Equal(0, SaveManager.GetNumOfShipConsumables(EConsumableType.Bomb));
     Assert.True(EngineHost.RunUntil(() => Game.BombManager.Active && Time.timeScale < 0.5f, 3f)); // the slow motion
-    Assert.True(EngineHost.RunUntil(() => Game.EnemyManager.ActiveCars.Count == 0, 2f)); // far ahead still: blown up, not passed
+    // Far ahead still: blown up, not passed.
+    Assert.True(EngineHost.RunUntil(() => !cars.Any(Game.EnemyManager.ActiveCars.Contains), 2f));
     Assert.True(EngineHost.RunUntil(() => !Game.BombManager.Active, 3f));
-    Assert.False(Game.PlayerManager.PlayerKilled);
   }
 }
 

@@ -37,10 +37,10 @@ public class HangarTests
   [Fact]
   public void SwipingBrowsesTheShipsAndSelectsAnOwnedOne()
   {
-    Boot.Menus(() => { SaveManager.SetPurchased(EShipHull.Regent); SaveManager.SaveShipData(); });
+    Boot.Menus(() => { SaveManager.SetPurchased(EShipHull.Aries); SaveManager.SaveShipData(); });
     List<Shot> shots = Shot.Play(Boot.Script("browse"));
-    Assert.Contains("TextShipName(Clone): Regent", shots[0].Texts);
-    Assert.Equal(EShipHull.Regent, shots[0].Selected);
+    Assert.Contains("TextShipName(Clone): Aries", shots[0].Texts);
+    Assert.Equal(EShipHull.Aries, shots[0].Selected);
     Assert.Contains("TextShipName(Clone): 2R-ST", shots[1].Texts);
     Assert.Equal(EShipHull.Rusty, shots[1].Selected);
   }
@@ -125,6 +125,19 @@ public class ShopTests
     Assert.Equal(100 - first.Price, SaveManager.GetCubes());
     Assert.Contains("textCubes: " + (100 - first.Price), shots[2].Texts);
     Assert.Equal(new[] { EPopupType.FullLives }, shots[3].Popups);
+  }
+
+  [Fact]
+  public void TheCubePacksAreTheStoresAndBuyingOneUnpaidGivesNoCubes()
+  {
+    Boot.Menus(() => { SaveManager.AddCubes(3); SaveManager.SaveCurrency(); });
+    List<Shot> shots = Shot.Play(Boot.Script("cubes"));
+    Assert.Equal(new[] { EPopupType.Shop }, shots[0].Popups);
+    Assert.NotEmpty(PremiumData.CubePremiums);
+    foreach (Premium pack in PremiumData.CubePremiums)
+      Assert.Contains("textDescription: " + pack.Value + " cubes", shots[0].Texts);
+    Assert.Equal(3, SaveManager.GetCubes());
+    Assert.Contains("textCubes: 3", shots[1].Texts);
   }
 
   [Fact]
@@ -255,7 +268,7 @@ public class MenuNavigationTests
     Boot.Menus();
     List<Shot> shots = Shot.Play(new[] { "wait 15", "swipe down", "wait 1.5", "show", "swipe up", "wait 1.5", "show",
       "send MenuHub OnButtonUp", "wait 1.5", "show", "send MenuHub OnButtonDown", "wait 1.5", "show", "send MenuHub OnButtonRight", "wait 1.5", "show" });
-    Assert.Equal(new[] { "Options MenuOptions Rusty", "Main MenuMain Rusty", "Options MenuOptions Rusty", "Main MenuMain Rusty", "Main MenuMain Regent" },
+    Assert.Equal(new[] { "Options MenuOptions Rusty", "Main MenuMain Rusty", "Options MenuOptions Rusty", "Main MenuMain Rusty", "Main MenuMain Aries" },
       shots.Select(s => s.Menu + " " + s.MenusIn + " " + s.Ship));
   }
 

@@ -29,15 +29,21 @@ public class ProgressTests
   }
 
   [Fact]
-  public void LivesCannotBeBoughtWhenFull()
+  public void ALifeIsBoughtWithCubesOnlyWhenOneIsMissingAndTheCubesStaySpent()
   {
-    Boot.Fresh();
+    string save = Boot.Fresh();
     Premium life = PremiumData.ExtraLifePremiums[0];
     SaveManager.AddCubes(life.Price);
+    SaveManager.SaveCurrency();
     SaveManager.RefillAllLives();
     Assert.False(life.CanPurchase());
     SaveManager.LoseLife();
     Assert.True(life.CanPurchase());
+
+    life.Purchase();
+    Boot.Again(save);
+    Assert.Equal(SaveManager.PlayerLivesMax, SaveManager.PlayerLives);
+    Assert.Equal(0, SaveManager.GetCubes());
   }
 
   [Fact]

@@ -185,7 +185,7 @@ public class PickupRunTests
     // Shoot at each pickup on screen (a tap at its screen point) until one has reached the ship.
     Assert.True(EngineHost.RunUntil(() =>
     {
-      foreach (Pickup pickup in Game.PickupManager.ActivePickups)
+      foreach (Pickup pickup in Game.PickupManager.ActivePickups.ToList())
       {
         Vector3 at = Game.SceneCameraGame.WorldToScreenPoint(pickup.MyTransform.position);
         if (at.z > 0f && at.x > 0f && at.x < Screen.width && at.y > 0f && at.y < Screen.height) Host.Tap(at.x, at.y);

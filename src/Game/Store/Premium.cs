@@ -118,6 +118,7 @@ public class Premium
             {
                 SaveManager.GainLife();
                 LifeTimeUpdater.ResetTimer();
+                SaveManager.SaveCurrency();
 
                 if (menuHub != null)
                     menuHub.AddLives(1);
@@ -129,6 +130,7 @@ public class Premium
                 int ammount = SaveManager.PlayerLivesMax - SaveManager.PlayerLives;
                 SaveManager.RefillAllLives();
                 LifeTimeUpdater.ResetTimer();
+                SaveManager.SaveCurrency();
                 
                 if (menuHub != null)
                     menuHub.AddLives(ammount);

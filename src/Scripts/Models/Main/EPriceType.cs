@@ -3,5 +3,5 @@ public enum EPriceType
 	Orbs = 0,
 	Cubes,
 	IAP,
-	Gold
+	Gold = Orbs
 }
