@@ -29,7 +29,9 @@ public static partial class Scenes
   {
     s_Shared.Clear();
     s_InGameStripes.Clear();
-    foreach (Type t in s_MenuOnly) s_NeverBlank.Add(t);
+    // The promo scene holds no CollisionManager: nothing initialises or uses it there (Game calls its Init only outside promo).
+    Type[] absent = promo ? s_MenuOnly.Concat(new[] { typeof(CollisionManager) }).ToArray() : s_MenuOnly;
+    foreach (Type t in absent) s_NeverBlank.Add(t);
     PreparePerkLookups(InGamePopups.Select(p => p.script).ToArray());
 
     // Cameras: the HUD's, the scene's (with its script), the background's.
@@ -44,6 +46,7 @@ public static partial class Scenes
     Root("SpaceDust", typeof(ParticleSystem), typeof(ParticleSystemRenderer));
     Root<MoveObject>("MoveObject");
     Root<CameraToCameraPan>("CameraToCameraPan");
+    Root<MenuResponderKeys>("MenuResponderKeys"); // the back key: pause and the exit confirmation; during the intro it quits
 
     Game game = Root<Game>("Game");
     Set(game, "cameraOrtho", ortho);
@@ -67,7 +70,7 @@ public static partial class Scenes
       typeof(StructureManager), typeof(KaikuManager), typeof(LaneWarningManager), typeof(SideWarningManager), typeof(ParticleManager),
       typeof(ScoreManager), typeof(ShakeManager), typeof(SpeedManager), typeof(MissionManager), typeof(BombManager),
       typeof(CollisionManager), typeof(TunnelSegments), typeof(InGameBackground), typeof(IngameTouchScript), typeof(Tutorial),
-      typeof(BoosterActivation), typeof(CameraShake), typeof(LineNova) })
+      typeof(BoosterActivation), typeof(CameraShake), typeof(LineNova) }.Except(absent))
       s_Shared[manager] = Root(manager.Name, manager).GetComponent(manager);
     PopupManager popups = Share(Root<PopupManager>("PopUpManager"));
     Root<WorldOffset>("WorldOffset"); // after the tunnel, whose pieces it counts
@@ -98,7 +101,7 @@ public static partial class Scenes
     Set(game, "allStripes", s_InGameStripes.ToArray());
 
     foreach (GameObject root in s_Roots) { LinearCurves(root); Fill(root); }
-    foreach (Type t in s_MenuOnly) s_NeverBlank.Remove(t);
+    foreach (Type t in absent) s_NeverBlank.Remove(t);
     s_Shared.Clear();
   }
 
@@ -106,11 +109,14 @@ public static partial class Scenes
 
   static void BuildInGamePools()
   {
-    Pool<PrefabCars>("PrefabCars", "prefabs", Levels<Car>("Car", 6));
+    // A car on the middle path takes curve 1 of either side: it keeps to the middle lane.
+    Pool<PrefabCars>("PrefabCars", "prefabs", Levels<Car>("Car", 6, go => SetAll(go.GetComponent<Car>(),
+      "leftSideCurve1", Keys(0f, 0f, 1f, 0f), "rightSideCurve1", Keys(0f, 0f, 1f, 0f))));
     Pool<PrefabCopters>("PrefabCopters", "prefabs", Levels<Copter>("Copter", 6));
     Pool<PrefabChasers>("PrefabChasers", "prefabs", Levels<Chaser>("Chaser", 6));
     Pool<PrefabInterceptors>("PrefabInterceptors", "prefabs", Levels<Interceptor>("Interceptor", 6, go =>
     {
+      go.AddComponent<Animation>(); // its clips: fly, open, charge
       Child(go, "Afterburn", typeof(ParticleSystem));
       Child(go, "charge", typeof(ParticleSystem));
       Child(go, "projectile", typeof(MeshRenderer));
@@ -455,6 +461,12 @@ public static partial class Scenes
         SetAll(popup, "panelPrefab", Panel<PremiumItemPanel>("PremiumItemPanel"), "itemGlowOrbPrefab", Effect("ItemGlowOrb"),
           "itemGlowCubePrefab", Effect("ItemGlowCube"), "itemGlowLifePrefab", Effect("ItemGlowLife"));
       if (popup is ResurrectPopUp || popup is GameOverPopUp) Set(popup, "counterColor", "FFFFFF");
+      // Quit this run? Its Yes and No answer to Game (the back key presses No).
+      if (popup is ExitConfirmationPopUp)
+      {
+        Button(popup.gameObject, "ButtonYes", game.gameObject, "ExitConfirmationYes");
+        Set(popup, "buttonNo", Button(popup.gameObject, "ButtonNo", game.gameObject, "ExitConfirmationNo").GetComponent<tk2dUIItem>());
+      }
       // The offers: a button for each (its name tells the handler which one), with its price and currency icons.
       if (popup is ResurrectPopUp) OfferButtons(popup, "ButtonResurrect", "Resurrect", 2);
       if (popup is LevelWarpPopUp)

@@ -81,6 +81,24 @@ public class PauseTests
   }
 }
 
+public class BackKeyTests
+{
+  [Fact]
+  public void TheBackKeyInARunAsksToQuitAndItsNoGoesBackToThePause()
+  {
+    Boot.Run(2);
+    Assert.True(EngineHost.RunUntil(() => Game.Level.LevelState == ELevelState.LevelProgress, 20f));
+    Host.Command("key Escape");
+    Assert.True(EngineHost.RunUntil(() => Game.PopUpManager.Visible(EPopupType.ExitConfirmation), 3f));
+    Assert.True(Game.Paused);
+    Assert.Contains("textMessage: Quit this run?", Host.Shown());
+
+    Host.Command("key Escape");
+    Assert.True(EngineHost.RunUntil(() => Game.PopUpManager.Visible(EPopupType.Pause), 3f));
+    Assert.False(Game.PopUpManager.Visible(EPopupType.ExitConfirmation));
+  }
+}
+
 public class WarpTests
 {
   [Fact]
@@ -100,6 +118,21 @@ public class WarpTests
     Assert.True(EngineHost.RunUntil(() => Game.Level.LevelState == ELevelState.LevelProgress, 30f));
     Assert.Equal(3, Game.Level.CurrentLevel);
     Assert.InRange(Game.Level.TraveledDistance, 1200, 1210);
+  }
+}
+
+public class InterceptorTests
+{
+  [Fact]
+  public void FromStageEightTheInterceptorsComeAndFlyWithoutErrors()
+  {
+    Host.TunerSettings["cheatWarp"] = "true";
+    Boot.Invincible(() => Boot.Run(2));
+    Assert.True(Runs.Open(Game.PopUpManager.LevelWarp));
+    Host.Command("send LevelWarpPopUp Warp ButtonWarp3");
+    Assert.True(EngineHost.RunUntil(() => Game.EnemyManager.ActiveInterceptors.Count > 0, 120f));
+    EngineHost.RunSeconds(5f);
+    Assert.All(EngineHost.Errors, e => Assert.EndsWith("'BlackFade' is inactive!", e));
   }
 }
 
@@ -183,8 +216,7 @@ public class FeedbackTests
   }
 }
 
-// The other builds (issue 7): the promo build's launcher and the timed launch into a run. In promo mode the game logs
-// errors each frame (CollisionManager), so these check the scene and the run, not the error list.
+// The other builds (issue 7): the promo build's launcher and the timed launch into a run.
 public class PromoTests
 {
   [Fact]
@@ -197,6 +229,10 @@ public class PromoTests
       Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScene == "PromoInGame" && Game.Instance != null
         && Game.Level.LevelState == ELevelState.LevelProgress, 60f));
       Assert.True(Tuner.PromoMode);
+      // No error but the one every run logs, as Unity would: Level's fade-in starts a coroutine on the fader, which switched
+      // itself off after the last fade.
+      EngineHost.RunSeconds(10f);
+      Assert.All(EngineHost.Errors, e => Assert.EndsWith("'BlackFade' is inactive!", e));
     }
     finally
     {

@@ -20,31 +20,33 @@ static class RunLaunch
 
 public class TutorialRunTests
 {
+  // What the player does at each hint: steer to the orbs, tap the car, steer from the train, swipe across the gate.
+  static readonly Dictionary<ETutorialStep, System.Action> s_Acts = new Dictionary<ETutorialStep, System.Action>
+  {
+    [ETutorialStep.OrbLeftHint] = () => Host.Swipe("left"),
+    [ETutorialStep.OrbRightHint] = () => Host.Swipe("right"),
+    [ETutorialStep.CarHint] = () =>
+    {
+      Vector3 car = Game.SceneCameraGame.WorldToScreenPoint(Game.EnemyManager.ActiveCars[0].MyTransform.position);
+      Host.Tap(car.x, car.y);
+    },
+    [ETutorialStep.TrainHint] = () => Host.Swipe("right"),
+    [ETutorialStep.GateHint] = () => Host.Swipe("down"),
+  };
+
   [Fact]
   public void TheFirstStartsTutorialIsSteeredAndShotToItsEndAndTheRunGoesOn()
   {
     Boot.Fresh();
     Random.InitState(1);
-    var acts = new Dictionary<ETutorialStep, System.Action>
-    {
-      [ETutorialStep.OrbLeftHint] = () => Host.Swipe("left"),
-      [ETutorialStep.OrbRightHint] = () => Host.Swipe("right"),
-      [ETutorialStep.CarHint] = () =>
-      {
-        Vector3 car = Game.SceneCameraGame.WorldToScreenPoint(Game.EnemyManager.ActiveCars[0].MyTransform.position);
-        Host.Tap(car.x, car.y);
-      },
-      [ETutorialStep.TrainHint] = () => Host.Swipe("right"),
-      [ETutorialStep.GateHint] = () => Host.Swipe("down"),
-    };
     var steps = new List<ETutorialStep>();
     EngineHost.RunUntil(() => Game.Instance != null && Game.Tutorial.Active, 30f);
     while (SaveManager.IsTutorial() && steps.Count < 40
-      && EngineHost.RunUntil(() => !SaveManager.IsTutorial() || acts.ContainsKey(Game.Tutorial.TutorialStep), 30f))
+      && EngineHost.RunUntil(() => !SaveManager.IsTutorial() || s_Acts.ContainsKey(Game.Tutorial.TutorialStep), 30f))
     {
       if (!SaveManager.IsTutorial()) break;
       steps.Add(Game.Tutorial.TutorialStep);
-      acts[Game.Tutorial.TutorialStep]();
+      s_Acts[Game.Tutorial.TutorialStep]();
       steps.Add(Game.Tutorial.TutorialStep);
     }
 
@@ -59,6 +61,24 @@ public class TutorialRunTests
     // A normal run follows: its stage title, then distance.
     int distance = Game.Level.TraveledDistance;
     Assert.True(EngineHost.RunUntil(() => Game.Level.LevelState == ELevelState.LevelProgress && Game.Level.TraveledDistance > distance, 15f));
+  }
+
+  [Fact]
+  public void AMissedCarCrashesIntoTheShipAndTheTutorialShowsItAgain()
+  {
+    Boot.Fresh();
+    Random.InitState(1);
+    EngineHost.RunUntil(() => Game.Instance != null && Game.Tutorial.Active, 30f);
+    foreach (ETutorialStep hint in new[] { ETutorialStep.OrbLeftHint, ETutorialStep.OrbRightHint })
+    {
+      Assert.True(EngineHost.RunUntil(() => Game.Tutorial.TutorialStep == hint, 30f));
+      s_Acts[hint]();
+    }
+    // The car's hint let lapse: the car comes on down the middle lane into the ship, and the tutorial gives it again.
+    Assert.True(EngineHost.RunUntil(() => Game.Tutorial.TutorialStep == ETutorialStep.CarHint, 30f));
+    Assert.True(EngineHost.RunUntil(() => Game.PlayerManager.PlayerKilled, 30f));
+    Assert.True(EngineHost.RunUntil(() => Game.Tutorial.TutorialStep == ETutorialStep.CarHint, 30f));
+    Assert.True(SaveManager.IsTutorial());
   }
 }
 
@@ -99,7 +119,7 @@ public class GameOverRunTests
   public void TheFinalOrbsKeepTheRunsOrbsAndHandOnToTheGameOverAndExit()
   {
     // 100 orbs and 10 cubes saved (the resurrect offer affordable), a high score the run won't beat.
-    Boot.Run(10, () => { SaveManager.AddOrbs(100); SaveManager.AddCubes(10); SaveManager.SaveCurrency(); PlayerPrefs.SetInt("player_score", 1000000); });
+    Boot.Run(11, () => { SaveManager.AddOrbs(100); SaveManager.AddCubes(10); SaveManager.SaveCurrency(); PlayerPrefs.SetInt("player_score", 1000000); });
     Assert.True(EngineHost.RunUntil(() => Game.Level.LevelState == ELevelState.ResurrectScreen, 60f));
     int orbs = (int)Game.PlayerManager.OrbsPerRun;
     Assert.True(orbs > 0);
