@@ -184,6 +184,8 @@ public static class Host
     PopUp popup = c.GetComponentInParent<PopUp>();
     if (popup != null && !popup.Visible) return false;
     MenuBase menu = c.GetComponentInParent<MenuBase>();
+    // The area selection doesn't move in: it is put at its menu position to show and moved aside to hide (and fades).
+    if (menu is MenuAreaSelection) return menu.transform.position == (Vector3)Scenes.Get(menu, "m_MenuPosition");
     return menu == null || (bool)Scenes.Call(menu, "AlmostMovedIn");
   }
 

@@ -458,8 +458,11 @@ public static partial class Scenes
       var popup = (PopUp)Root(name, script).GetComponent(script);
       Set(popup, "type", type);
       if (popup is ShopPopUp)
+      {
         SetAll(popup, "panelPrefab", Panel<PremiumItemPanel>("PremiumItemPanel"), "itemGlowOrbPrefab", Effect("ItemGlowOrb"),
           "itemGlowCubePrefab", Effect("ItemGlowCube"), "itemGlowLifePrefab", Effect("ItemGlowLife"));
+        ShopLists(popup);
+      }
       if (popup is ResurrectPopUp || popup is GameOverPopUp) Set(popup, "counterColor", "FFFFFF");
       // Quit this run? Its Yes and No answer to Game (the back key presses No).
       if (popup is ExitConfirmationPopUp)

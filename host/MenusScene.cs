@@ -91,6 +91,13 @@ public static partial class Scenes
     tapArea.layer = ShipLayer;
     Set(hub, "shipTapArea", tapArea);
 
+    // The buttons (and the panel) the menus switch off hold their texts.
+    Holding("MenuOptions", "buttonFacebook", "textLogIn", "textLogOut");
+    Holding("MenuOptions", "buttonMoreGames", "textMoreGames");
+    Holding("MenuOptions", "buttonAbout", "textAbout");
+    Holding("MenuScoreboardMain", "buttonTopRank", "textTopRank");
+    Holding("MenuScoreboardMain", "buttonMyRank", "textMyRank");
+    Holding("MenuScoreboardMain", "askToLogin", "textLoginDescription");
     BuildMenuPanels();
     BuildPopups();
 
@@ -117,6 +124,15 @@ public static partial class Scenes
     item.sendMessageTarget = target;
     item.SendMessageOnClickMethodName = method;
     return go;
+  }
+
+  // A menu's object with its texts inside: switched off, it takes them along.
+  static void Holding(string menuName, string field, params string[] texts)
+  {
+    MenuBase menu = s_Roots.Find(r => r.name == menuName).GetComponent<MenuBase>();
+    GameObject go = Child(menu.gameObject, field);
+    Set(menu, field, go);
+    foreach (string text in texts) Set(menu, text, Child<tk2dTextMesh>(go, text));
   }
 
   static GameObject TextPrefab(string name) { return Prefab(name, typeof(tk2dTextMesh)); }
@@ -234,9 +250,20 @@ public static partial class Scenes
         Set(popup, "panelPrefab", Panel<PremiumItemPanel>("PremiumItemPanel"));
         foreach (string glow in new[] { "itemGlowOrbPrefab", "itemGlowCubePrefab", "itemGlowLifePrefab" })
           Set(popup, glow, Prefab(glow.Replace("Prefab", ""), typeof(ParticleSystem)));
+        ShopLists(popup);
       }
       popups.Add(popup);
     }
     Set(s_Shared[typeof(PopupManager)], "popups", popups.ToArray());
+  }
+
+  // A shop's lists: each list's content inside its scroll area (the shop shows one scroll area at a time).
+  static void ShopLists(PopUp shop)
+  {
+    foreach (string list in new[] { "Lives", "Cubes", "Orbs" })
+    {
+      var area = Child<tk2dUIScrollableArea>(shop, "scrollingList" + list);
+      SetAll(shop, "scrollingList" + list, area, "listContent" + list, Child(area.gameObject, "listContent" + list));
+    }
   }
 }

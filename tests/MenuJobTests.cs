@@ -119,6 +119,7 @@ public class ShopTests
     Boot.Menus(() => { SaveManager.AddCubes(100); SaveManager.SaveCurrency(); });
     List<Shot> shots = Shot.Play(Boot.Script("shop"));
     Assert.Equal(new[] { EPopupType.Shop }, shots[0].Popups);
+    Assert.DoesNotContain("textPrice: " + PremiumData.CubePremiums[0].PriceString, shots[0].Texts); // a cube pack's price
     Assert.Equal(new[] { EPopupType.BuyPremium }, shots[1].Popups);
     Premium first = PremiumData.OrbPremiums[0];
     Assert.Equal(first.Value, SaveManager.GetOrbs());
@@ -214,6 +215,7 @@ public class AreaSelectionTests
     EngineHost.SceneBuilder = scene => { loads.Add(scene); if (scene != "InGame") Scenes.Build(scene); }; // the run itself is another job's
     List<Shot> shots = Shot.Play(Boot.Script("area"));
     Assert.Equal(EMenuType.AreaSelection, shots[0].Menu);
+    Assert.Contains("textTitle: Select area", shots[0].Texts);
     Assert.Equal(new[] { "Menus", "InGame" }, loads.Skip(loads.Count - 2));
     Assert.Equal("InGame", Application.loadedLevelName);
     Assert.Equal(SaveManager.PlayerLivesMax - 1, SaveManager.PlayerLives);
@@ -253,7 +255,7 @@ public class OptionsTests
   {
     Boot.Menus();
     List<Shot> shots = Shot.Play(Boot.Script("facebook"));
-    Assert.Contains("textLogIn: Log in", shots[1].Texts);
+    Assert.DoesNotContain("textLogIn: Log in", shots[1].Texts); // its button is off: no connection
     Assert.False(MenuHub.Instance.SharedAssets.IsShowingScoreBoardLoader);
     Assert.False(MenuHub.Instance.SharedAssets.IsBlockingButtons);
     Assert.False(MenuHub.Instance.SwipeLock);
