@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -76,6 +77,7 @@ public static class Host
       case "drag": Drag(F(a[1]), F(a[2]), F(a[3]), F(a[4]), F(a[5])); break;
       case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
       case "send": Send(a[1], a[2], a.Length > 3 ? a[3] : null); break;
+      case "type": TypeText(a[1], string.Join(" ", a.Skip(2))); break;
       case "show": foreach (string text in Shown()) Out.WriteLine(text); break;
       case "quit": return false;
       default: Out.WriteLine("unknown command: " + line); break;
@@ -134,7 +136,7 @@ public static class Host
   // What a tk2d button wired in the scene does: the message to the object named so, with the tk2dUIItem named item if given.
   public static void Send(string objectName, string method, string itemName)
   {
-    GameObject target = GameObject.Find(objectName);
+    GameObject target = Find(objectName);
     if (target == null) { Out.WriteLine("send: no active object named " + objectName); return; }
     PopUp popup = target.GetComponentInParent<PopUp>();
     if (popup != null && !popup.Visible) { Out.WriteLine("send: " + objectName + " is in a closed popup"); return; }
@@ -148,6 +150,31 @@ public static class Host
       target.SendMessage(method, item);
     }
     EngineHost.Frame();
+  }
+
+  // Text typed into the tk2dUITextInput of the object named so: the keyboard leaves it as the field's text.
+  public static void TypeText(string objectName, string text)
+  {
+    GameObject target = Find(objectName);
+    tk2dUITextInput input = target != null ? target.GetComponent<tk2dUITextInput>() : null;
+    if (input == null) { Out.WriteLine("type: no active tk2dUITextInput named " + objectName); return; }
+    input.Text = text;
+    EngineHost.Frame();
+  }
+
+  // The active object of that name or path (as GameObject.Find); NAME#N the Nth of several (from 1): of the active objects so
+  // named, or of the children so named of the object the path names before it.
+  static GameObject Find(string name)
+  {
+    int hash = name.LastIndexOf('#');
+    if (hash < 0) return GameObject.Find(name);
+    int n = int.Parse(name.Substring(hash + 1));
+    name = name.Substring(0, hash);
+    int slash = name.LastIndexOf('/');
+    GameObject parent = slash < 0 ? null : GameObject.Find(name.Substring(0, slash));
+    IEnumerable<GameObject> all = slash < 0 ? UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+      : parent == null ? Enumerable.Empty<GameObject>() : parent.transform.Cast<Transform>().Select(t => t.gameObject);
+    return all.Where(go => go.name == name.Substring(slash + 1) && go.activeInHierarchy).Skip(n - 1).FirstOrDefault();
   }
 
   static Transform FindInChildren(Transform parent, string name)

@@ -464,6 +464,13 @@ public static partial class Scenes
         ShopLists(popup);
       }
       if (popup is ResurrectPopUp || popup is GameOverPopUp) Set(popup, "counterColor", "FFFFFF");
+      // The submit texts sit on the submit button, live or greyed out (the popup shows one by whether both fields are filled).
+      if (popup is FeedbackPopUp)
+      {
+        GameObject live = Child(popup.gameObject, "buttonSubmitActive"), grey = Child(popup.gameObject, "buttonSubmitDisabled");
+        SetAll(popup, "buttonSubmitActive", live, "buttonSubmitDisabled", grey,
+          "textSubmit", new[] { Child<tk2dTextMesh>(live, "textSubmit1"), Child<tk2dTextMesh>(grey, "textSubmit2") });
+      }
       // Quit this run? Its Yes and No answer to Game (the back key presses No).
       if (popup is ExitConfirmationPopUp)
       {

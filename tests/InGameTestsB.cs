@@ -203,15 +203,11 @@ public class FeedbackTests
     // No steering: a gate ends the run at once, with no record nor level up, and the game over popup opens.
     Assert.True(Runs.Open(popups.GameOver, 40f));
 
-    Host.Command("send Game OnFeedback");
-    FeedbackPopUp feedback = UnityEngine.Object.FindObjectOfType<FeedbackPopUp>();
-    Assert.True(Runs.Open(feedback));
-    ((tk2dUITextInput)Scenes.Get(feedback, "inputFrom")).Text = "pilot@example.com";
-    ((tk2dUITextInput)Scenes.Get(feedback, "inputDetails")).Text = "Great game";
-    Host.Command("send FeedbackPopUp OnSubmit");
+    // The feedback script from the game over on: the form opened, filled in as typed, sent.
+    Host.Run(Boot.Script("feedback").SkipWhile(l => l != "send Game OnFeedback"));
     OctopusClient.FeedbackPacket sent = Assert.Single(OctopusClient.FeedbackPacket.Sent);
     Assert.Equal("pilot@example.com", sent.sender);
-    Assert.Equal("Great game", sent.message);
+    Assert.Equal("Great game, more ships please", sent.message);
     Assert.True(Runs.Open(popups.GameOver));
   }
 }

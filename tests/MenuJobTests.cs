@@ -121,10 +121,11 @@ public class ShopTests
     Assert.Equal(new[] { EPopupType.Shop }, shots[0].Popups);
     Assert.DoesNotContain("textPrice: " + PremiumData.CubePremiums[0].PriceString, shots[0].Texts); // a cube pack's price
     Assert.Equal(new[] { EPopupType.BuyPremium }, shots[1].Popups);
-    Premium first = PremiumData.OrbPremiums[0];
-    Assert.Equal(first.Value, SaveManager.GetOrbs());
-    Assert.Equal(100 - first.Price, SaveManager.GetCubes());
-    Assert.Contains("textCubes: " + (100 - first.Price), shots[2].Texts);
+    Premium second = PremiumData.OrbPremiums[1]; // the script picks the second pack
+    Assert.Equal(2500, second.Value);
+    Assert.Equal(second.Value, SaveManager.GetOrbs());
+    Assert.Equal(100 - second.Price, SaveManager.GetCubes());
+    Assert.Contains("textCubes: " + (100 - second.Price), shots[2].Texts);
     Assert.Equal(new[] { EPopupType.FullLives }, shots[3].Popups);
   }
 
@@ -210,7 +211,7 @@ public class AreaSelectionTests
   [Fact]
   public void LaunchingFromAnOpenAreaSpendsALifeAndLoadsTheRun()
   {
-    Boot.Menus();
+    Boot.Menus(() => PlayerPrefs.SetInt("player_level", 3)); // the second area open
     var loads = new List<string>();
     EngineHost.SceneBuilder = scene => { loads.Add(scene); if (scene != "InGame") Scenes.Build(scene); }; // the run itself is another job's
     List<Shot> shots = Shot.Play(Boot.Script("area"));
@@ -218,6 +219,7 @@ public class AreaSelectionTests
     Assert.Contains("textTitle: Select area", shots[0].Texts);
     Assert.Equal(new[] { "Menus", "InGame" }, loads.Skip(loads.Count - 2));
     Assert.Equal("InGame", Application.loadedLevelName);
+    Assert.Equal(1, AreaData.AreaIndex);
     Assert.Equal(SaveManager.PlayerLivesMax - 1, SaveManager.PlayerLives);
   }
 }
