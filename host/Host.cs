@@ -188,13 +188,20 @@ public static class Host
     return null;
   }
 
-  // The text of every active tk2dTextMesh (what the screen shows: the game hides texts by their layer), as "object: text".
+  // The text of every active tk2dTextMesh (what the screen shows: the game hides texts by their layer), as "object: text";
+  // a HudCounter's shown digits (one text each, made from the units up) as one number.
   public static List<string> Shown()
   {
     var list = new List<string>();
+    var counters = new Dictionary<HudCounter, int>();
     foreach (tk2dTextMesh mesh in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
       if (!string.IsNullOrEmpty(mesh.text) && mesh.gameObject.layer != LayerUtils.LAYER_ID_HIDDEN && OnScreen(mesh))
+      {
+        HudCounter counter = mesh.transform.parent ? mesh.transform.parent.GetComponent<HudCounter>() : null;
+        if (counter && counters.TryGetValue(counter, out int at)) { list[at] = list[at].Insert(list[at].IndexOf(": ") + 2, mesh.text); continue; }
+        if (counter) counters[counter] = list.Count;
         list.Add(mesh.gameObject.name + ": " + mesh.text.Replace("\n", " / "));
+      }
     return list;
   }
 

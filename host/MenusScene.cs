@@ -180,8 +180,9 @@ public static partial class Scenes
     Set(perks, "perkPack", packs);
     Set(perks, "perkIcon", icons);
     Set(perks, "perkName", Children<tk2dTextMesh>(perks, Numbered("PerkName", 7)));
-    Set(perks, "perkLevelCurrent", Children<HudCounter>(perks, Numbered("PerkLevelCurrent", 7)));
-    Set(perks, "perkLevelMax", Children<HudCounter>(perks, Numbered("PerkLevelMax", 7)));
+    // Each pack holds its level counters (current and max): a hidden pack, scaled to nothing, hides them.
+    Set(perks, "perkLevelCurrent", packs.Select((p, i) => Child<HudCounter>(p, "PerkLevelCurrent" + (i + 1))).ToArray());
+    Set(perks, "perkLevelMax", packs.Select((p, i) => Child<HudCounter>(p, "PerkLevelMax" + (i + 1))).ToArray());
     Set(perks, "perkLevelDivider", Children<tk2dTextMesh>(perks, Numbered("PerkLevelDivider", 7)));
     Set(perks, "whiteStripes", Numbered("WhiteStripe", 2).Select(n => Child(perks.gameObject, n)).ToArray());
     Set(perks, "glowEffect", Children<ParticleSystem>(perks, Numbered("PerkGlow", 7)));

@@ -181,6 +181,8 @@ public static partial class Scenes
       Set(glow, "normalColor", "FFFFFF");
       Set(glow, "glowColor", "FFD27F");
     }
+    // A HUD counter: seven digits (a run's score) at the text's own size, unless its place set its own.
+    if (target is HudCounter counter && (int)Get(counter, "digits") == 0) SetAll(counter, "digits", 7, "scale", 1f);
   }
 
   static object Blank(Type type, string name, GameObject owner, int depth)

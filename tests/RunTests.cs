@@ -101,6 +101,7 @@ public class LaunchedRunTests
       return Game.Level.CurrentLevel == 2;
     }, 60f));
     Assert.InRange(Game.Level.TraveledDistance, 600, 620);
+    Assert.Contains("CounterDigit: " + Game.Level.TraveledDistance, Host.Shown()); // the HUD's distance counter
     Assert.Contains(EHazardZonePhase.Car, seen);
     Assert.Contains(EHazardZonePhase.Pillar, seen);
     Assert.True(Game.PlayerManager.OrbsPerRun > 0);
