@@ -4,7 +4,8 @@ using System.IO;
 // dotnet run --project host -- [script file] [TUNERFIELD=VALUE ...] [launch=promo|timed]
 // Starts the game as the Unity player would, on the save folder ./save (or $PROGRAM_SAVE), and runs the script's
 // commands one a line: wait SECONDS, tap X Y, swipe left|right|up|down, drag X1 Y1 X2 Y2 SECONDS, key KEYCODE,
-// send OBJECT METHOD [ITEM], show, quit ('#' comments and blank lines skipped). With no script: runs to the menus and stops.
+// send OBJECT[#N] METHOD [ITEM], type OBJECT TEXT, show, quit ('#' comments and blank lines skipped). With no script: runs
+// to the menus and stops.
 // A FIELD=VALUE argument sets that Tuner value (the debug and cheat settings), e.g. cheatOrbs=5000 or cheatInvincible=true;
 // launch=promo starts the promo build (PromoLauncher), launch=timed the timed launch into a run (TimedLaunchInGame).
 public static class Program
