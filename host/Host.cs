@@ -211,10 +211,13 @@ public static class Host
     EngineHost.Quit();
   }
 
-  // Not scaled to nothing nor faded out, nor inside a closed popup or a menu moved out of sight.
+  // Not scaled to nothing nor faded out, nor moved aside out of the 2D camera's sight (as the menus hide a button), nor inside
+  // a closed popup or a menu moved out of sight.
   static bool OnScreen(Component c)
   {
     if (c.transform.lossyScale.x == 0f || (c is tk2dTextMesh mesh && mesh.color.a == 0f)) return false;
+    GameObject ortho = GameObject.Find("CameraOrtho");
+    if (ortho != null && Math.Abs(c.transform.position.x - ortho.transform.position.x) > Screen.width) return false;
     PopUp popup = c.GetComponentInParent<PopUp>();
     if (popup != null && !popup.Visible) return false;
     MenuBase menu = c.GetComponentInParent<MenuBase>();

@@ -83,8 +83,11 @@ public static partial class Scenes
       Set(hub, "parentButton" + dir, button.transform.parent.gameObject);
       Set(hub, "button" + dir, button);
     }
-    Set(hub, "buttonPlay", Button(hub.gameObject, "ButtonPlay", hub.gameObject, "OnButtonPlay"));
-    Set(hub, "buttonBuyShip", Button(hub.gameObject, "ButtonBuyShip", hub.gameObject, "BuyShip"));
+    // The play and buy buttons carry their texts: the hub moves the one it hides aside.
+    GameObject play = Button(hub.gameObject, "ButtonPlay", hub.gameObject, "OnButtonPlay");
+    GameObject buy = Button(hub.gameObject, "ButtonBuyShip", hub.gameObject, "BuyShip");
+    SetAll(hub, "buttonPlay", play, "buttonBuyShip", buy,
+      "textMenuPlay", Child<tk2dTextMesh>(play, "textMenuPlay"), "textBuyShipTitle", Child<tk2dTextMesh>(buy, "textBuyShipTitle"));
     // The area around the ship in the middle of the screen that a tap hits (MenuTouchScript casts a ray at it).
     GameObject tapArea = Child(hub.gameObject, "ShipTapArea", typeof(BoxCollider));
     tapArea.GetComponent<BoxCollider>().size = new Vector3(300f, 300f, 10f);

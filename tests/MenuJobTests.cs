@@ -41,6 +41,7 @@ public class HangarTests
     List<Shot> shots = Shot.Play(Boot.Script("browse"));
     Assert.Contains("TextShipName(Clone): Aries", shots[0].Texts);
     Assert.Equal(EShipHull.Aries, shots[0].Selected);
+    Assert.DoesNotContain("textBuyShipTitle: Buy", shots[0].Texts); // an owned ship: play, not buy
     Assert.Contains("TextShipName(Clone): 2R-ST", shots[1].Texts);
     Assert.Equal(EShipHull.Rusty, shots[1].Selected);
   }
