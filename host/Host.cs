@@ -194,8 +194,9 @@ public static class Host
   {
     var list = new List<string>();
     var counters = new Dictionary<HudCounter, int>();
+    GameObject ortho = GameObject.Find("CameraOrtho");
     foreach (tk2dTextMesh mesh in UnityEngine.Object.FindObjectsOfType<tk2dTextMesh>())
-      if (!string.IsNullOrEmpty(mesh.text) && mesh.gameObject.layer != LayerUtils.LAYER_ID_HIDDEN && OnScreen(mesh))
+      if (!string.IsNullOrEmpty(mesh.text) && mesh.gameObject.layer != LayerUtils.LAYER_ID_HIDDEN && OnScreen(mesh, ortho))
       {
         HudCounter counter = mesh.transform.parent ? mesh.transform.parent.GetComponent<HudCounter>() : null;
         if (counter && counters.TryGetValue(counter, out int at)) { list[at] = list[at].Insert(list[at].IndexOf(": ") + 2, mesh.text); continue; }
@@ -211,12 +212,11 @@ public static class Host
     EngineHost.Quit();
   }
 
-  // Not scaled to nothing nor faded out, nor moved aside out of the 2D camera's sight (as the menus hide a button), nor inside
+  // Not scaled to nothing nor faded out, nor moved aside out of the 2D camera's (ortho's) sight (as the menus hide a button), nor inside
   // a closed popup or a menu moved out of sight.
-  static bool OnScreen(Component c)
+  static bool OnScreen(Component c, GameObject ortho)
   {
     if (c.transform.lossyScale.x == 0f || (c is tk2dTextMesh mesh && mesh.color.a == 0f)) return false;
-    GameObject ortho = GameObject.Find("CameraOrtho");
     if (ortho != null && Math.Abs(c.transform.position.x - ortho.transform.position.x) > Screen.width) return false;
     PopUp popup = c.GetComponentInParent<PopUp>();
     if (popup != null && !popup.Visible) return false;
