@@ -371,6 +371,10 @@ public class EnemyManager : MonoBehaviour
                 break;
             case EHazardZonePhase.Interceptor:
                 ResetOccupiedInterceptorPositions();
+                if (m_Path[index] == ELevelPath.Rand && m_NextInterceptorPosition != EInterceptorPosition.Taken)
+                {
+                    m_OccupiedInterceptorPosition[(int)m_NextInterceptorPosition] = EInterceptorPosition.Taken;
+                }
                 break;
             case EHazardZonePhase.TrainBack:
                 m_ShowBackTrainWarning = true;
@@ -434,7 +438,7 @@ public class EnemyManager : MonoBehaviour
             case EHazardZonePhase.RoadBlock:
                 return m_ActiveRoadBlocks.Count;
 			case EHazardZonePhase.Crate:
-				return m_ActiveCrates.Count;
+				return m_ActiveCrates == null ? 0 : m_ActiveCrates.Count;
         }
 
         return 0;
@@ -910,6 +914,8 @@ public class EnemyManager : MonoBehaviour
                 break;
 
             case EHazardZonePhase.Chaser:
+                if (m_SkipNextChaserSpawn) return;
+
                 Chaser chaser = Game.PrefabChasers.GetChaser(level);
                 if (chaser == null) return;
 
