@@ -154,7 +154,7 @@ public class IconUtils : MonoBehaviourSingletonPersistent<IconUtils>
                 if (iconFirst)
                 {
                     position = textMesh.gameObject.transform.localPosition;
-                    position.x -= (textWidth - dividerWidth - (iconWidth / 2.0f));
+                    position.x -= (textWidth + dividerWidth + (iconWidth / 2.0f));
                     iconObject.transform.localPosition = position;
                 }
                 else
