@@ -60,7 +60,7 @@ public class MoveObject : MonoBehaviour
                 thisTransform.position = Vector3.Lerp(startPos, endPos, t);
             }
 
-			yield return new WaitForFixedUpdate();
+			yield return ignoreTimeScale ? null : new WaitForFixedUpdate();
 		}
 	}
 
