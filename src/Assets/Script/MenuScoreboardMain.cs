@@ -218,7 +218,7 @@ public class MenuScoreboardMain : MenuBase
             }
             textTitle.gameObject.SetActive(true);
             askToLogin.SetActive(false);
-            if (m_ScorePanels.Count + m_InvitePanels.Count > 4)
+            if (m_ScorePanels != null && m_InvitePanels != null && m_ScorePanels.Count + m_InvitePanels.Count > 4)
             {
                 friendsScrollingArea.allowSwipeScrolling = true;
                 buttonTopRank.SetActive(true);
