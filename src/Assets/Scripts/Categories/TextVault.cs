@@ -14,14 +14,17 @@ public class TextVault : MonoBehaviourSingletonPersistent<TextVault>
 		public string param;
 	};
 	
-	private List<VaultData> m_List = null;
+	private List<VaultData> m_List = new List<VaultData>();
 	
 	/// <summary>
 	/// Use this for initialization.
 	/// </summary>
 	private void Start()
 	{
-		m_List = new List<VaultData>();
+		if (m_List == null)
+		{
+			m_List = new List<VaultData>();
+		}
 	}
 
 	/// <summary>
