@@ -197,6 +197,19 @@ public class MissionTests2
     EngineHost.Frame();
     Assert.Contains(Host.Shown(), t => t.EndsWith(": Mission completed!"));
   }
+
+  [Fact]
+  public void DyingDuringTheLastMissionOfItsDifficultyHidesItsStripesWithoutErrors()
+  {
+    // One mission a difficulty: the ongoing one is the last, its detail stripes already gone.
+    Host.TunerSettings["missionsPerSession"] = "3";
+    Boot.Invincible(() => Boot.Run(2));
+    Assert.True(EngineHost.RunUntil(() => Runs.State(Game.MissionManager) == "OnGoing", 30f));
+    Scenes.Set(Tuner.Instance, "cheatInvincible", false);
+    Assert.True(EngineHost.RunUntil(() => Game.PlayerManager.PlayerKilled, 60f));
+    EngineHost.RunSeconds(1f);
+    Assert.Empty(EngineHost.Errors);
+  }
 }
 
 public class FeedbackTests

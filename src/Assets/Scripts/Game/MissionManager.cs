@@ -1135,15 +1135,15 @@ public class MissionManager : MonoBehaviour
         {
             case EDifficulty.Easy:
                 {
-                    if (m_EasyMissionDetailStripe1[0].IsShowing())
+                    if (m_EasyMissionDetailStripe1.Count > 0 && m_EasyMissionDetailStripe1[0].IsShowing())
                     {
                         m_EasyMissionDetailStripe1[0].HideStripe();
                     }
-                    if (m_EasyMissionDetailStripe2[0].IsShowing())
+                    if (m_EasyMissionDetailStripe2.Count > 0 && m_EasyMissionDetailStripe2[0].IsShowing())
                     {
                         m_EasyMissionDetailStripe2[0].HideStripe();
                     }
-                    if (m_EasyMissionRewardStripe[0].IsShowing())
+                    if (m_EasyMissionRewardStripe.Count > 0 && m_EasyMissionRewardStripe[0].IsShowing())
                     {
                         m_EasyMissionRewardStripe[0].HideStripe();
                     }
@@ -1151,15 +1151,15 @@ public class MissionManager : MonoBehaviour
                 break;
             case EDifficulty.Normal:
                 {
-                    if (m_NormalMissionDetailStripe1[0].IsShowing())
+                    if (m_NormalMissionDetailStripe1.Count > 0 && m_NormalMissionDetailStripe1[0].IsShowing())
                     {
                         m_NormalMissionDetailStripe1[0].HideStripe();
                     }
-                    if (m_NormalMissionDetailStripe2[0].IsShowing())
+                    if (m_NormalMissionDetailStripe2.Count > 0 && m_NormalMissionDetailStripe2[0].IsShowing())
                     {
                         m_NormalMissionDetailStripe2[0].HideStripe();
                     }
-                    if (m_NormalMissionRewardStripe[0].IsShowing())
+                    if (m_NormalMissionRewardStripe.Count > 0 && m_NormalMissionRewardStripe[0].IsShowing())
                     {
                         m_NormalMissionRewardStripe[0].HideStripe();
                     }
@@ -1167,15 +1167,15 @@ public class MissionManager : MonoBehaviour
                 break;
             case EDifficulty.Hard:
                 {
-                    if (m_HardMissionDetailStripe1[0].IsShowing())
+                    if (m_HardMissionDetailStripe1.Count > 0 && m_HardMissionDetailStripe1[0].IsShowing())
                     {
                         m_HardMissionDetailStripe1[0].HideStripe();
                     }
-                    if (m_HardMissionDetailStripe2[0].IsShowing())
+                    if (m_HardMissionDetailStripe2.Count > 0 && m_HardMissionDetailStripe2[0].IsShowing())
                     {
                         m_HardMissionDetailStripe2[0].HideStripe();
                     }
-                    if (m_HardMissionRewardStripe[0].IsShowing())
+                    if (m_HardMissionRewardStripe.Count > 0 && m_HardMissionRewardStripe[0].IsShowing())
                     {
                         m_HardMissionRewardStripe[0].HideStripe();
                     }
