@@ -332,7 +332,7 @@ public class MenuBase : MonoBehaviour
                 m_MyTransform.position = Vector3.Lerp(m_TransitionStart, m_TransitionGoal, m_TransitionTimer2 / m_TransitionTimeMax);
 
                 // Done?
-                if (m_TransitionTimer2 == m_TransitionTimeMax)
+                if (m_TransitionTimer1 == m_TransitionTimeMax)
                 {
                     // State
                     switch (m_TransitionState)
