@@ -267,6 +267,7 @@ public class Chaser : CirclingEnemy {
 				Game.EnemyManager.FreeChaserPlace(m_ObjectPath, m_Height);
 				break;
 			case EState.Leave:
+				m_CurrentPos = m_MyTransform.position;
 				if(m_LaneWarning != null)
 					m_LaneWarning.gameObject.SetActive(false);
 				break;
