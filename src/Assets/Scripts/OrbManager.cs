@@ -251,6 +251,7 @@ public class OrbManager : MonoBehaviour
 		m_SpawnTimer		= spawnTime;
 		m_HazardOrbsWaitTime= waitTime;
 		m_WaitToGenerate	= true;
+		m_GenerateOrbLine	= false;
 
 		if( firstEncounter )
 			m_SpawnTimer = 0.02f;
