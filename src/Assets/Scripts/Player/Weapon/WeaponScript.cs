@@ -57,6 +57,7 @@ public class WeaponScript : MonoBehaviour
     private Vector3 m_PosFromShipRight;
     private Vector3 m_LastTargetPos;
     private float m_MoveTimer;
+    private Vector3 m_RecoilOffset;
     private static float WAIT_TO_TARGET_TIME = 0.25f;
 
     // Data from upgrade
@@ -264,7 +265,8 @@ public class WeaponScript : MonoBehaviour
                 IdleRotate();
                 break;
             case EWeaponState.WaitToTarget:
-                if (IsInRange())
+                if (IsInRange() ||
+                   m_FreeShooting)
                 {
                     m_WaitTimer -= Time.deltaTime;
                     if (m_WaitTimer <= 0f)
@@ -1231,6 +1233,10 @@ public class WeaponScript : MonoBehaviour
             }
             m_MyTransform.position = Vector3.Lerp(m_MoveStart, m_MoveTo, m_MoveTimer / followTime);
         }
+        else
+        {
+            m_MyTransform.position -= m_RecoilOffset;
+        }
 
         // Active distance
         if (m_ActiveDistance > 0)
@@ -1243,7 +1249,8 @@ public class WeaponScript : MonoBehaviour
         }
 
         // Recoil
-        m_MyTransform.position += m_MyTransform.TransformDirection(Vector3.back) * m_RecoilPosZ;
+        m_RecoilOffset = m_MyTransform.TransformDirection(Vector3.back) * m_RecoilPosZ;
+        m_MyTransform.position += m_RecoilOffset;
     }
 
     protected virtual void UpdateRotationGoal()
