@@ -67,7 +67,7 @@ public class PlayerBullet : BulletScript
 	{
 		if(m_Homing && m_TargetObject != null)
 		{
-			if(!m_TargetObject.name.Equals(collisionObject.name))
+			if(m_TargetObject != collisionObject)
 			{
 				m_TargetScript.RemovePredictedHit(m_BulletDamage);
 			}
