@@ -1113,7 +1113,7 @@ public class PlayerScript : ShipObject
 					}
 					else
 					{
-						break;
+						continue;
 					}
 				}
 				m_TempTargets2.Sort(SortUtils.SortByDistance);
