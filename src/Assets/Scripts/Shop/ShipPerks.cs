@@ -297,6 +297,10 @@ public class ShipPerks : MonoBehaviour
 		}
 		// Sort perks and put them in display order.
 		m_Ship = ship;
+		for (int i = 0; i < m_ActiveIndexes.Count; i++)
+		{
+			perkPack[m_ActiveIndexes[i]].transform.localScale = Vector3.zero;
+		}
 		m_ActiveIndexes.Clear();
 		m_ActivePerks.Clear();
 		Dictionary<EShipSlot, int> slotLevelMax = ship.SlotLevelMax;
