@@ -21,13 +21,6 @@ static class Runs
   {
     return Scenes.Get(missions, "m_CurrentState").ToString();
   }
-
-  // No error logged but the one every run logs, as Unity would: Level's fade-in starts a coroutine on the fader, which
-  // switched itself off after the last fade.
-  public static void NoErrorButTheFaders()
-  {
-    Assert.All(EngineHost.Errors, e => Assert.EndsWith("'BlackFade' is inactive!", e));
-  }
 }
 
 // A host script played a part at a time: the test runs its lines up to a line, checks, and goes on.
@@ -139,7 +132,7 @@ public class InterceptorTests
     Host.Command("send LevelWarpPopUp Warp ButtonWarp3");
     Assert.True(EngineHost.RunUntil(() => Game.EnemyManager.ActiveInterceptors.Count > 0, 120f));
     EngineHost.RunSeconds(5f);
-    Runs.NoErrorButTheFaders();
+    Assert.Empty(EngineHost.Errors);
   }
 }
 
@@ -246,7 +239,7 @@ public class PromoTests
         && Game.Level.LevelState == ELevelState.LevelProgress, 60f));
       Assert.True(Tuner.PromoMode);
       EngineHost.RunSeconds(10f);
-      Runs.NoErrorButTheFaders();
+      Assert.Empty(EngineHost.Errors);
     }
     finally
     {

@@ -120,6 +120,7 @@ public class BlackScreenFader1 : MonoBehaviourSingletonPersistent<BlackScreenFad
 
 	public static void CreateFade(EFade fade)
 	{
+		MonoBehaviourSingletonPersistent<BlackScreenFader1>.Instance.gameObject.SetActive(true);
 		MonoBehaviourSingletonPersistent<BlackScreenFader1>.Instance.StartCoroutine(BlackScreenFader1.Fade(fade, true));
 	}
 
