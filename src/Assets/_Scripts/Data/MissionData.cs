@@ -157,7 +157,7 @@ public class MissionData : MonoBehaviourSingletonPersistent< MissionData >
 		for( int i = 1 ; i <= randomMission ; ++i )
 		{
 			countIndex++;
-			if( countIndex > m_TypeCount[ typeIndex ] )
+			while( countIndex > m_TypeCount[ typeIndex ] )
 			{
 				countIndex = 1;
 				typeIndex++;
