@@ -88,7 +88,7 @@ public class Pocket
                 break;
 
             // If not set the first enemy type, do it
-            if (typeEnemy == EHazardZonePhase.Invalid)
+            if (typeEnemy == EHazardZonePhase.Invalid && encounter.type != EHazardZonePhase.Crate && encounter.type != EHazardZonePhase.Orb)
             {
                 typeEnemy = encounter.type;
             }
