@@ -120,7 +120,10 @@ public class GameOverRunTests
   public void TheFinalOrbsKeepTheRunsOrbsAndHandOnToTheGameOverAndExit()
   {
     // 100 orbs and 10 cubes saved (the resurrect offer affordable), a high score the run won't beat.
-    Boot.Run(11, () => { SaveManager.AddOrbs(100); SaveManager.AddCubes(10); SaveManager.SaveCurrency(); PlayerPrefs.SetInt("player_score", 1000000); });
+    // The ship invincible until its first orbs are in, however the run goes; then it flies on unsteered to its end.
+    Boot.Invincible(() => Boot.Run(11, () => { SaveManager.AddOrbs(100); SaveManager.AddCubes(10); SaveManager.SaveCurrency(); PlayerPrefs.SetInt("player_score", 1000000); }));
+    Assert.True(EngineHost.RunUntil(() => Game.PlayerManager.OrbsPerRun > 0, 120f));
+    Scenes.Set(Tuner.Instance, "cheatInvincible", false);
     Assert.True(EngineHost.RunUntil(() => Game.Level.LevelState == ELevelState.ResurrectScreen, 60f));
     int orbs = (int)Game.PlayerManager.OrbsPerRun;
     Assert.True(orbs > 0);

@@ -95,10 +95,8 @@ public class CameraShake : MonoBehaviour
 
     public void SetKaikuDefaultShake(float volume, float maxVolume)
     {
-        if (SetShakeType(EShakeType.KaikuDefault))
-        {
-            SetShakeMultiplier(volume, maxVolume);
-        }
+        SetShakeMultiplier(volume, maxVolume);
+        SetShakeType(EShakeType.KaikuDefault);
     }
 
     public void SetTrainShake()
@@ -287,7 +285,7 @@ public class CameraShake : MonoBehaviour
         // - start the camera shake
         iTween.ShakePosition(parentScene, m_ShakeVector, m_ShakeTimer);
 
-        if (m_ShakeType == EShakeType.KaikuIntroEnter || m_ShakeType == EShakeType.KaikuDefault)
+        if (type == EShakeType.KaikuIntroEnter || type == EShakeType.KaikuDefault)
         {
             m_ShakeVector.x *= BACKGROUND_SHAKE_MULTIPLIER;
             m_ShakeVector.y *= BACKGROUND_SHAKE_MULTIPLIER;
