@@ -146,6 +146,10 @@ public class HudConsumableAdder : MonoBehaviour
 
         Adder idle = GetIdleAdder();
         SpriteTransition sprite = GetIdleTransition(consumableType);
+        if (sprite == null)
+        {
+            return;
+        }
 
         int slotIndex = Game.PlayerManager.GetSlotIndex(consumableType);
         sprite.Init(Game.PlayerManager.InventorySlot(slotIndex));
