@@ -226,6 +226,7 @@ public class LevelPhase : LevelDust
 			case EHazardZonePhase.TrainBack:
 			case EHazardZonePhase.Interceptor:
 			case EHazardZonePhase.Chaser:
+            case EHazardZonePhase.Crate:
 				Game.EnemyManager.SetActive(m_SubPhaseHazardZone, false);
 				break;
 			case EHazardZonePhase.Orb:
