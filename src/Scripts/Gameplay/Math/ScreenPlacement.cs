@@ -134,8 +134,8 @@ public class ScreenPlacement : MonoBehaviour
 		
 		if( centerPivot )
 		{
-			float centerOffsetX = m_TotalOffset.x;
-			float centerOffsetY = m_TotalOffset.y;
+			float centerOffsetX = 0;
+			float centerOffsetY = 0;
 				
 			switch( position )
 			{
