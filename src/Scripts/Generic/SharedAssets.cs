@@ -170,6 +170,8 @@ public class SharedAssets : MonoBehaviour {
 		if(block && !this.buttonBlocker.activeSelf || !block && this.buttonBlocker.activeSelf) {
 			this.buttonBlocker.SetActive(block);
 			this.m_ForcedButtonBlock = forced;
+		} else if(block && forced) {
+			this.m_ForcedButtonBlock = true;
 		}
 	}
 	
