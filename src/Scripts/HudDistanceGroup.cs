@@ -124,7 +124,7 @@ public class HudDistanceGroup : MonoBehaviour
 			playerDistance.Activate();
 			closestDistance.Init();
 			bestDistance.Init();
-			if (m_FriendsWithDistance.Count > 0)
+			if (m_FriendsWithDistance.Count > 1)
 			{
 				bestDistance.Activate();
 				closestDistance.Activate();
@@ -187,7 +187,7 @@ public class HudDistanceGroup : MonoBehaviour
 	}
 	public void Clear(bool includeFriends)
 	{
-		if (IsLeaderboard())
+		if (m_EnableSocial)
 		{
 			playerDistance.Clear();
 		}
