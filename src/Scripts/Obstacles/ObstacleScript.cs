@@ -701,7 +701,7 @@ public class ObstacleScript : MonoBehaviour{
 				m_MagnetPullStartX = Vector3.zero;
 				m_MagnetPullStartX.x = m_MyTransform.localPosition.x;
 				m_MagnetPullStartZ = Vector3.zero;
-				m_MagnetPullStartZ.x = m_MyTransform.localPosition.z;
+				m_MagnetPullStartZ.z = m_MyTransform.localPosition.z;
 				m_MagnetPullGoalX = Vector3.zero;
 				m_MagnetPullGoalX.x = m_MagnetSource.position.x;
 				m_MagnetPullGoalZ = Vector3.zero;
