@@ -112,7 +112,7 @@ public static class PerlinNoise
 
     private static float InterpolatedNoise1(float x)
     {
-        int intx = (int)x;
+        int intx = Mathf.FloorToInt(x);
         float fractionx = x - intx;
 
         float v1 = SmoothedNoise1(intx);
@@ -126,10 +126,10 @@ public static class PerlinNoise
 
     private static float InterpolatedNoise2(float x, float y)
     {
-        int intx = (int)x;
+        int intx = Mathf.FloorToInt(x);
         float fractionx = x - intx;
 
-        int inty = (int)y;
+        int inty = Mathf.FloorToInt(y);
         float fractiony = y - inty;
 
         float v1 = SmoothedNoise2(intx, inty);
@@ -155,13 +155,13 @@ public static class PerlinNoise
 
     private static float InterpolatedNoise3(float x, float y, float z)
     {
-        int intx = (int)x;
+        int intx = Mathf.FloorToInt(x);
         float fractionx = x - intx;
 
-        int inty = (int)y;
+        int inty = Mathf.FloorToInt(y);
         float fractiony = y - inty;
 
-        int intz = (int)z;
+        int intz = Mathf.FloorToInt(z);
         float fractionz = z - intz;
 
         float v1 = SmoothedNoise3(intx, inty, intz);

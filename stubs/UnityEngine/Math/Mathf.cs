@@ -20,6 +20,7 @@ namespace UnityEngine
     public static int Max(int a, int b) { return a > b ? a : b; }
     public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
     public static float Floor(float f) { return (float)Math.Floor(f); }
+    public static int FloorToInt(float f) { return (int)Math.Floor(f); }
 
     // Halves go to the even number, as in Unity.
     public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
