@@ -136,7 +136,7 @@ public class HudLevelReward : MonoBehaviour
     public void Activate(float orbs)
     {
         m_RewardOrbs = (int)System.Math.Round((double)orbs, 0, MidpointRounding.AwayFromZero);
-        m_OrbsPerCollectStep = (int)System.Math.Round((double)(orbs / COLLECT_STEPS), 0, MidpointRounding.AwayFromZero);
+        m_OrbsPerCollectStep = m_RewardOrbs / COLLECT_STEPS;
 
         SwitchState(ELevelRewardState.Show);
     }
