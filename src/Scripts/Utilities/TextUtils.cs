@@ -92,14 +92,25 @@ public class TextUtils
 			}
 			string parameter =  "%U" + s_ParameterNumberList[i].ToString();
 			splitter[ 0 ] = parameter;
-			split = text.Split( splitter, System.StringSplitOptions.None );
+			split = text.Split( splitter, 2, System.StringSplitOptions.None );
 			
-			newText += split[ 0 ] + parameters[ i ];
+			newText += split[ 0 ] + parameters[ GetParameterIndex( s_ParameterNumberList[ i ] ) ];
 			text = split[ 1 ];
 			
 			i++;
 		}
 		return newText;
+	}
+	
+	private static int GetParameterIndex( int number )
+	{
+		List<int> lower = new List<int>();
+		foreach( int n in s_ParameterNumberList )
+		{
+			if( n < number && !lower.Contains( n ) )
+				lower.Add( n );
+		}
+		return lower.Count;
 	}
 	
 	public static string[] SplitText( string text, string[] parameter )
