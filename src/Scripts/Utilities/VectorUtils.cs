@@ -79,13 +79,13 @@ public class VectorUtils {
 	
 	public static bool IsNearTargetPosition( Vector3 currentVector, Vector3 targetVector, float reachMargin ){
 
-		float curX = Mathf.Abs( currentVector.x );
-		float curY = Mathf.Abs( currentVector.y );
-		float curZ = Mathf.Abs( currentVector.z );
+		float curX = currentVector.x;
+		float curY = currentVector.y;
+		float curZ = currentVector.z;
 		
-		float tarX = Mathf.Abs( targetVector.x );
-		float tarY = Mathf.Abs( targetVector.y );
-		float tarZ = Mathf.Abs( targetVector.z );
+		float tarX = targetVector.x;
+		float tarY = targetVector.y;
+		float tarZ = targetVector.z;
 		
 		if( ( ( curX >= tarX-reachMargin ) && ( curX <= tarX+reachMargin ) ) &&
 		   ( ( curY >= tarY-reachMargin ) && ( curY <= tarY+reachMargin ) ) &&
