@@ -36,7 +36,7 @@ public class Tutorial : MonoBehaviour {
     private bool            m_Active;
 	private bool			m_Init = true;
 
-    public bool Active { get { return m_Active; } set { m_Active = false; } }
+    public bool Active { get { return m_Active; } set { m_Active = value; } }
     public ETutorialStep TutorialStep { get { return m_TutorialStep; } }
 
 	public void Init() 
