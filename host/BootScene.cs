@@ -39,7 +39,7 @@ public static partial class Scenes
     foreach (var setting in Host.TunerSettings)
       Set(tuner, setting.Key, Convert.ChangeType(setting.Value, Field(typeof(Tuner), setting.Key).FieldType, System.Globalization.CultureInfo.InvariantCulture));
 
-    // The data singletons, each with its file (DATA.md names the fields).
+    // The data singletons, each with its file.
     Data<TextData>("xmlFile", "TextData.xml");
     Data<VersionData>("m_XmlFile", "VersionData.xml");
     Data<AreaData>("xmlFile", "AreaData.xml");

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 8: the credits, opened from the menus, scroll over the tunnel and end back in the menus.
+// The credits, opened from the menus, scroll over the tunnel and end back in the menus.
 public class CreditsTests
 {
   // From the menus (the tutorial done) the credits open, and frames run until their text scrolls.

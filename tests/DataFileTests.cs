@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 5: each data file read by its own class, and the parsing rules the jobs rest on.
+// Each data file read by its own class, and the parsing rules the jobs rest on.
 public class DataFileTests
 {
   [Fact]

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 3: the rules the game's own data types carry, read by their own readers.
+// The rules the game's own data types carry, read by their own readers.
 public class MissionTests
 {
   [Fact]

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 7 (pause, warp, resurrect, booster, mission, feedback, promo and timed launches) and issue 4 (SpriteScale,
+// Pause, warp, resurrect, booster, mission, feedback, promo and timed launches, and the HUD effects (SpriteScale,
 // HudOverCharge): each job played from the start as a person plays it, through the host's scripts where one exists.
 
 // A run launched from the menus as run.txt launches it (the area, the launch, the taps through the intro), on a menus save
@@ -225,7 +225,7 @@ public class FeedbackTests
   }
 }
 
-// The other builds (issue 7): the promo build's launcher and the timed launch into a run.
+// The other builds: the promo build's launcher and the timed launch into a run.
 public class PromoTests
 {
   [Fact]
@@ -264,7 +264,7 @@ public class PromoTests
   }
 }
 
-// Issue 4: the HUD effects' rules, through the game's own callers in a run.
+// The HUD effects' rules, through the game's own callers in a run.
 public class HudEffectTests
 {
   [Fact]

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the menu jobs, each run by its own script of the host (host/scripts) on a save prepared as the script says.
+// The menu jobs, each run by its own script of the host (host/scripts) on a save prepared as the script says.
 
 // What the screen showed at a script's `show`: the texts on it, the popups open, the menu the hub is on and the menus
 // moved in (as the menus themselves judge it), the ship in the hangar and the ship selected.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Issue 2: progress saved to PlayerPrefs, the shop's purchase check, the player's experience.
+// Progress saved to PlayerPrefs, the shop's purchase check, the player's experience.
 public class ProgressTests
 {
   [Fact]

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Issue 7 (and issue 4's InGameFinalOrbs): a run in the InGame scene, as the player plays it from the start.
+// A run (and its InGameFinalOrbs) in the InGame scene, as the player plays it from the start.
 
 // The run launched from the menus as run.txt does it (the area, the launch, the taps through the intro), Random seeded
 // at the start so that the run repeats.
