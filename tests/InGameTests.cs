@@ -174,7 +174,7 @@ public class BoosterTests
   }
 }
 
-public class MissionTests2
+public class MissionRunTests
 {
   [Fact]
   public void AMissionIsGivenAndCompletedInARun()
