@@ -203,6 +203,22 @@ public class MissionRunTests
     EngineHost.RunSeconds(1f);
     Assert.Empty(EngineHost.Errors);
   }
+
+  [Fact]
+  public void WhenNoQueuedMissionCanBeGivenNoneIsGivenAndTheRunGoesOn()
+  {
+    // One mission a difficulty: seed 1 makes stage 5's a Use Bomb mission, and the ship has no bomb.
+    Host.TunerSettings["missionsPerSession"] = "3";
+    Host.TunerSettings["cheatWarp"] = "true";
+    Boot.Invincible(() => Boot.Run(1));
+    Assert.True(Runs.Open(Game.PopUpManager.LevelWarp));
+    Host.Command("send LevelWarpPopUp Warp ButtonWarp2");
+    Assert.True(EngineHost.RunUntil(() => Runs.State(Game.MissionManager) == "Incoming", 60f));
+    Assert.True(EngineHost.RunUntil(() => Runs.State(Game.MissionManager) != "Incoming", 10f));
+    EngineHost.RunSeconds(1f);
+    Assert.Empty(EngineHost.Errors);
+    Assert.Equal("Waiting", Runs.State(Game.MissionManager));
+  }
 }
 
 public class FeedbackTests

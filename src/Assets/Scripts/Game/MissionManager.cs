@@ -732,7 +732,7 @@ public class MissionManager : MonoBehaviour
                 {
                     m_ActiveDifficulty = EDifficulty.Normal;
                     bool isValid = false;
-                    while (isValid == false)
+                    while (isValid == false && m_NormalMissionQueue.Count > 0)
                     {
                         Mission mission = m_NormalMissionQueue[0];
                         bool add = true;
@@ -764,6 +764,12 @@ public class MissionManager : MonoBehaviour
                         }
                     }
 
+                    if (m_NormalMissionQueue.Count == 0)
+                    {
+                        SwitchState(EMissionState.Waiting);
+                        return;
+                    }
+
                     SetActiveMission(m_NormalMissionQueue[0]);
                     m_NormalMissionQueue.RemoveAt(0);
                 }
@@ -771,7 +777,7 @@ public class MissionManager : MonoBehaviour
                 {
                     m_ActiveDifficulty = EDifficulty.Hard;
                     bool isValid = false;
-                    while (isValid == false)
+                    while (isValid == false && m_HardMissionQueue.Count > 0)
                     {
                         Mission mission = m_HardMissionQueue[0];
                         bool add = true;
@@ -801,6 +807,12 @@ public class MissionManager : MonoBehaviour
                         {
                             isValid = true;
                         }
+                    }
+
+                    if (m_HardMissionQueue.Count == 0)
+                    {
+                        SwitchState(EMissionState.Waiting);
+                        return;
                     }
 
                     SetActiveMission(m_HardMissionQueue[0]);
